@@ -1,6 +1,5 @@
 using System;
 
-using Android.Animation;
 using Android.Content;
 using Android.Graphics;
 using Android.Util;
@@ -59,7 +58,7 @@ namespace BraveZa.Droid
 			int nextLineStartIndex = 0;
 			int nextWordStartIndex = 0;
 			// Only the first line uses the First layout; later lines get the plain one.
-			var lineLayout = (LinearLayout)Inflate (this.Context, Resource.Layout.BackgroundedLineOfTextFirst, null);
+			var lineLayout = (LinearLayout)Inflate (this.Context, Resource.Layout.BackgroundedTextView_Top, null);
 			var lineTextView = (TextView)lineLayout.FindViewById (Resource.Id.myTextView);
 			
 			// Build up our lines, one by one
@@ -87,7 +86,7 @@ namespace BraveZa.Droid
 					this.AddView (lineLayout);
 										
 					lastLineStartIndex = nextLineStartIndex;
-					lineLayout = (LinearLayout)Inflate (this.Context, Resource.Layout.BackgroundedLineOfText, null);
+					lineLayout = (LinearLayout)Inflate (this.Context, Resource.Layout.BackgroundedTextView, null);
 					lineTextView = (TextView)lineLayout.FindViewById (Resource.Id.myTextView);
 					
 				} else {

@@ -4,18 +4,14 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Globalization;
 
-using Android.Animation;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Locations;
-using Android.Opengl;
+using LocationManager = Android.Locations.LocationManager;
 using Android.OS;
-using Android.Provider;
-using Android.Text;
-using Android.Text.Method;
 using Android.Util;
 using Android.Views;
 using Android.Webkit;
@@ -54,7 +50,7 @@ namespace BraveZa.Droid
             // Set in the UI continuation when the event carries one of the tags below; it is not
             // read afterwards in this method.
             bool showSponsor = true;
-            // Passed by ref to ReadEventVenues from the background task; nothing in this method
+            // Passed as out to ReadEventVenues from the background task; nothing in this method
             // reads it afterwards.
             String apiError = null;
             
@@ -76,8 +72,8 @@ namespace BraveZa.Droid
             // continuation, so nothing here may touch _Event fields before the load has run.
             Task.Factory.
 			StartNew(() => {
-				APIWrapper.Instance.ReadFullEventData(_Event, ImageType.Wide);
-                APIWrapper.Instance.ReadEventVenues(_Event, ref apiError);
+				APIWrapper.Instance.ReadFullEventData(_Event, ImageType.wide_thumbnail_image);
+                APIWrapper.Instance.ReadEventVenues(_Event, out apiError);
 			}).
 			ContinueWith((task) => {
 				// The continuation runs on a pool thread, so all view work is marshalled back to

@@ -13,6 +13,7 @@ using BraveZa.API;
 using Android.Content.PM;
 using Vici.CoolStorage;
 using Android.Locations;
+using LocationManager = Android.Locations.LocationManager;
 using Android.OS;
 
 namespace BraveZa.Droid
@@ -51,7 +52,7 @@ namespace BraveZa.Droid
 
 			// Limit of 10 matches the full-page check of 10 in ReadNextData.
 			base.currentFilter.Limit = 10;
-			base.currentFilter.ImageType = ImageType.Small;
+			base.currentFilter.ImageType = ImageType.small_thumbnail_image;
 
 			base.OnCreate (bundle);
 
@@ -215,7 +216,7 @@ namespace BraveZa.Droid
 		{
 			base.SetContent (container);
 
-			View content = base.LayoutInflater.Inflate(Resource.Layout.eventList, container, false);
+			View content = base.LayoutInflater.Inflate(Resource.Layout.EventList, container, false);
 			container.AddView(content);
 
 			EventListView = content.FindViewById(Resource.Id.eventListView) as PullToRefreshListView;
@@ -314,7 +315,7 @@ namespace BraveZa.Droid
 			});
 
 			Task.Factory.StartNew(()=>{
-				APIWrapper.Instance.ReadFullEventData(events, ImageType.Large);
+				APIWrapper.Instance.ReadFullEventData(events, ImageType.large_thumbnail_image);
 			});
 		}
 

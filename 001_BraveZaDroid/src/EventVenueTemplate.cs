@@ -37,7 +37,7 @@ namespace BraveZa.Droid
 
 			// Create your application here
 			Window.RequestFeature(WindowFeatures.NoTitle); 
-			SetContentView(Resource.Layout.EventVenueTemplate);
+			SetContentView(Resource.Layout.Template_EventVenue);
 			
 			View menuButton = FindViewById(Resource.Id.back_button);
 			menuButton.Click += (sender, obj) => {
@@ -89,7 +89,7 @@ namespace BraveZa.Droid
 				// object as SearchActivity.SearchFilter.
 				if (SearchActivity.SearchFilter.Radius > 0)
 				{
-					currentFilter.SortBy = SearchFilter.SortOrder.Proximity;
+					currentFilter.SortBy = SearchFilter.SortOrder.Distance;
 				}
 				
 				HandleFilterUpdated();

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Web;
 using Android.App;
 using Android.Content;
 

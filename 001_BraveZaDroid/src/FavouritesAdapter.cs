@@ -128,11 +128,11 @@ namespace BraveZa.Droid
 			} else if (item is Event) {
 				Event evnt = item as Event;
 
-				ExtendedImageView itemImage = view.FindViewById(Resource.Id.EventListItemImage) as ExtendedImageView;
-				TextView txtTitle = view.FindViewById<TextView>(Resource.Id.EventListItemTitle);
-				TextView txtDates = view.FindViewById<TextView>(Resource.Id.EventListItemDates);
-				TextView txtCategory = view.FindViewById<TextView>(Resource.Id.EventListItemCategory);
-				TextView txtFree = view.FindViewById<TextView>(Resource.Id.EventListItemFree);
+				ExtendedImageView itemImage = view.FindViewById(Resource.Id.eventImage) as ExtendedImageView;
+				TextView txtTitle = view.FindViewById<TextView>(Resource.Id.eventTitle);
+				TextView txtDates = view.FindViewById<TextView>(Resource.Id.eventTime);
+				TextView txtCategory = view.FindViewById<TextView>(Resource.Id.eventCategory);
+				TextView txtFree = view.FindViewById<TextView>(Resource.Id.eventFree);
 
 				if (!string.IsNullOrEmpty (evnt.SmallThumbnailImageURL)) {
 

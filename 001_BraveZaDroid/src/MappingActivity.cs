@@ -8,6 +8,7 @@ using Android.OS;
 using BraveZa.API;
 using Android.GoogleMaps;
 using Android.Locations;
+using LocationManager = Android.Locations.LocationManager;
 using Android.Views;
 using Android.Graphics;
 using Android.Graphics.Drawables;
@@ -403,7 +404,7 @@ namespace BraveZa.Droid
 			
 			// Create your application here
 			Window.RequestFeature(WindowFeatures.NoTitle); 
-			SetContentView(Resource.Layout.MapView);
+			SetContentView(Resource.Layout.Map);
 			
 			View menuButton = FindViewById(Resource.Id.back_button);
 			menuButton.Click += (sender, obj) => {

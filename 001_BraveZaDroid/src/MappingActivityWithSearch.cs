@@ -14,7 +14,6 @@ using Android.Graphics;
 
 using BraveZa.API;
 
-using Vici.Core;
 using Vici.CoolStorage;
 using System.Drawing;
 using System.Diagnostics;
@@ -48,7 +47,7 @@ namespace BraveZa.Droid
 				DBConnection.InitDatabase (this);
 			}
             filter = new SearchFilter();
-            filter.SortBy = SearchFilter.SortOrder.SORT_DATE;
+            filter.SortBy = SearchFilter.SortOrder.Date;
             filter.Radius = 5000;
             filter.Limit = 50;
 
@@ -292,7 +291,7 @@ namespace BraveZa.Droid
 
                         Toast.MakeText(this, "Loading...", ToastLength.Long).Show();
                     });
-				APIWrapper.Instance.ReadFullVenueData (venuesList, BraveZa.API.ImageType.Medium);
+				APIWrapper.Instance.ReadFullVenueData (venuesList, BraveZa.API.ImageType.small_thumbnail_image);
                     // For venues the rectangle is computed even when zoomToResult is false; it is
                     // used only below when zoom is requested.
                     locationRect = BraveZa.API.LocationManager.GetRectangleFromVenues(venuesList, MappingActivity.ITEM_MARGIN);
@@ -313,7 +312,7 @@ namespace BraveZa.Droid
 
                         Toast.MakeText(this, "Loading...", ToastLength.Long).Show();
                     });
-					APIWrapper.Instance.ReadFullEventData (eventsList, BraveZa.API.ImageType.Medium);
+					APIWrapper.Instance.ReadFullEventData (eventsList, BraveZa.API.ImageType.small_thumbnail_image);
                     System.Console.WriteLine("======== PopulateDataFromAPI - 3");
 
                     this.RunOnUiThread(delegate

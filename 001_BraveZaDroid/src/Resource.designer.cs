@@ -62,8 +62,20 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2131034112
 			public const int gray_light = 2131034112;
 			
+			// aapt resource value: 2131034127
+			public const int label_background = 2131034127;
+			
+			// aapt resource value: 2131034128
+			public const int label_text = 2131034128;
+			
+			// aapt resource value: 2131034129
+			public const int rupert = 2131034129;
+			
 			// aapt resource value: 2131034115
 			public const int transparent_black = 2131034115;
+			
+			// aapt resource value: 2131034130
+			public const int white = 2131034130;
 			
 			// aapt resource value: 2131034114
 			public const int yellow = 2131034114;
@@ -111,6 +123,9 @@ namespace BraveZa.Droid {
 			
 			// aapt resource value: 2130837504
 			public const int black_button = 2130837504;
+			
+			// aapt resource value: 2130837562
+			public const int box_grey_nothingselectable = 2130837562;
 			
 			// aapt resource value: 2130837505
 			public const int btn_add = 2130837505;
@@ -181,8 +196,20 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2130837527
 			public const int city_and_thames_at_night = 2130837527;
 			
+			// aapt resource value: 2130837563
+			public const int community = 2130837563;
+			
+			// aapt resource value: 2130837564
+			public const int currentLocation = 2130837564;
+			
+			// aapt resource value: 2130837565
+			public const int def_block_blank = 2130837565;
+			
 			// aapt resource value: 2130837528
 			public const int event_placeholder = 2130837528;
+			
+			// aapt resource value: 2130837566
+			public const int eventplaceholdersmall = 2130837566;
 			
 			// aapt resource value: 2130837529
 			public const int ic_pulltorefresh_arrow = 2130837529;
@@ -247,6 +274,9 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2130837549
 			public const int navigationBar = 2130837549;
 			
+			// aapt resource value: 2130837567
+			public const int pin = 2130837567;
+			
 			// aapt resource value: 2130837550
 			public const int reveal = 2130837550;
 			
@@ -268,14 +298,23 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2130837556
 			public const int selected_state = 2130837556;
 			
+			// aapt resource value: 2130837568
+			public const int selector_box = 2130837568;
+			
 			// aapt resource value: 2130837557
 			public const int shadowx9 = 2130837557;
 			
 			// aapt resource value: 2130837558
 			public const int splash = 2130837558;
 			
+			// aapt resource value: 2130837569
+			public const int temp_event_banner = 2130837569;
+			
 			// aapt resource value: 2130837559
 			public const int venue_placeholder = 2130837559;
+			
+			// aapt resource value: 2130837570
+			public const int venueplaceholdersmall = 2130837570;
 			
 			// aapt resource value: 2130837560
 			public const int white = 2130837560;
@@ -289,6 +328,75 @@ namespace BraveZa.Droid {
 		}
 		
 		public partial class Id {
+			
+			// aapt resource value: 2131296362
+			public const int ActionMenuCalendar = 2131296362;
+			
+			// aapt resource value: 2131296363
+			public const int ActionMenuFav = 2131296363;
+			
+			// aapt resource value: 2131296364
+			public const int ActionMenuMap = 2131296364;
+			
+			// aapt resource value: 2131296365
+			public const int ActionMenuRoute = 2131296365;
+			
+			// aapt resource value: 2131296366
+			public const int ActionMenuShare = 2131296366;
+			
+			// aapt resource value: 2131296367
+			public const int adBanner = 2131296367;
+			
+			// aapt resource value: 2131296368
+			public const int adMobBannerEventDetail = 2131296368;
+			
+			// aapt resource value: 2131296369
+			public const int adView_Bottom = 2131296369;
+			
+			// aapt resource value: 2131296370
+			public const int back_button = 2131296370;
+			
+			// aapt resource value: 2131296371
+			public const int btnAll = 2131296371;
+			
+			// aapt resource value: 2131296372
+			public const int btnCloseMap = 2131296372;
+			
+			// aapt resource value: 2131296373
+			public const int btnFree = 2131296373;
+			
+			// aapt resource value: 2131296374
+			public const int btnMenuDirections = 2131296374;
+			
+			// aapt resource value: 2131296375
+			public const int btnMenuFavourites = 2131296375;
+			
+			// aapt resource value: 2131296376
+			public const int btnMenuMap = 2131296376;
+			
+			// aapt resource value: 2131296377
+			public const int btnMenuMore = 2131296377;
+			
+			// aapt resource value: 2131296378
+			public const int btnMenuReminder = 2131296378;
+			
+			// aapt resource value: 2131296379
+			public const int btnMoreInfo = 2131296379;
+			
+			// aapt resource value: 2131296380
+			public const int btnMustSee = 2131296380;
+			
+			// aapt resource value: 2131296381
+			public const int busy_search_button = 2131296381;
+			
+			// aapt resource value: 2131296382
+			public const int button_menu = 2131296382;
+			
+			// aapt resource value: 2131296383
+			public const int CategoryPicker = 2131296383;
+			
+			// aapt resource value: 2131296384
+			public const int content_container = 2131296384;
 			
 			// aapt resource value: 2131296343
 			public const int ContentContainer = 2131296343;
@@ -383,8 +491,14 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2131296317
 			public const int cmbSubcategory = 2131296317;
 			
+			// aapt resource value: 2131296385
+			public const int DateRangePicker = 2131296385;
+			
 			// aapt resource value: 2131296290
 			public const int deletePostButton = 2131296290;
+			
+			// aapt resource value: 2131296386
+			public const int DistanceFilterPicker = 2131296386;
 			
 			// aapt resource value: 2131296327
 			public const int editKeywords = 2131296327;
@@ -392,14 +506,23 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2131296325
 			public const int editPostcode = 2131296325;
 			
+			// aapt resource value: 2131296387
+			public const int event_btn = 2131296387;
+			
 			// aapt resource value: 2131296282
 			public const int eventCategory = 2131296282;
+			
+			// aapt resource value: 2131296388
+			public const int eventFilterRestButton = 2131296388;
 			
 			// aapt resource value: 2131296284
 			public const int eventFree = 2131296284;
 			
 			// aapt resource value: 2131296278
 			public const int eventImage = 2131296278;
+			
+			// aapt resource value: 2131296389
+			public const int eventListView = 2131296389;
 			
 			// aapt resource value: 2131296281
 			public const int eventTime = 2131296281;
@@ -413,6 +536,12 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2131296292
 			public const int favouritesList = 2131296292;
 			
+			// aapt resource value: 2131296390
+			public const int filter = 2131296390;
+			
+			// aapt resource value: 2131296391
+			public const int filter_layout = 2131296391;
+			
 			// aapt resource value: 2131296306
 			public const int headerView = 2131296306;
 			
@@ -422,17 +551,41 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2131296301
 			public const int imageView1 = 2131296301;
 			
+			// aapt resource value: 2131296392
+			public const int imgMainEvent = 2131296392;
+			
 			// aapt resource value: 2131296334
 			public const int imgMenuBackground = 2131296334;
 			
+			// aapt resource value: 2131296393
+			public const int imgThumbnail = 2131296393;
+			
 			// aapt resource value: 2131296313
 			public const int inner_content = 2131296313;
+			
+			// aapt resource value: 2131296394
+			public const int Keyword_EditText = 2131296394;
+			
+			// aapt resource value: 2131296395
+			public const int labelHeader = 2131296395;
+			
+			// aapt resource value: 2131296396
+			public const int labelNoVenuesMessage = 2131296396;
 			
 			// aapt resource value: 2131296272
 			public const int layoutNearby = 2131296272;
 			
 			// aapt resource value: 2131296322
 			public const int layoutProximity = 2131296322;
+			
+			// aapt resource value: 2131296397
+			public const int lblDescription = 2131296397;
+			
+			// aapt resource value: 2131296398
+			public const int lblTitle = 2131296398;
+			
+			// aapt resource value: 2131296399
+			public const int linCategories = 2131296399;
 			
 			// aapt resource value: 2131296256
 			public const int linearLayout1 = 2131296256;
@@ -452,8 +605,23 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2131296279
 			public const int linearText = 2131296279;
 			
+			// aapt resource value: 2131296400
+			public const int linVenues = 2131296400;
+			
+			// aapt resource value: 2131296401
+			public const int locate_me = 2131296401;
+			
 			// aapt resource value: 2131296285
 			public const int login = 2131296285;
+			
+			// aapt resource value: 2131296402
+			public const int MajorAreaPicker = 2131296402;
+			
+			// aapt resource value: 2131296403
+			public const int MallFavouritesListItemHeaderText = 2131296403;
+			
+			// aapt resource value: 2131296404
+			public const int map_button = 2131296404;
 			
 			// aapt resource value: 2131296302
 			public const int mapPopup = 2131296302;
@@ -473,11 +641,23 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2131296298
 			public const int mapView = 2131296298;
 			
+			// aapt resource value: 2131296405
+			public const int mapview = 2131296405;
+			
+			// aapt resource value: 2131296406
+			public const int menuButton = 2131296406;
+			
 			// aapt resource value: 2131296307
 			public const int menuListView = 2131296307;
 			
+			// aapt resource value: 2131296407
+			public const int MinorAreaPicker = 2131296407;
+			
 			// aapt resource value: 2131296293
 			public const int myButton = 2131296293;
+			
+			// aapt resource value: 2131296408
+			public const int myTextView = 2131296408;
 			
 			// aapt resource value: 2131296274
 			public const int panelRelatedCategories = 2131296274;
@@ -485,8 +665,38 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2131296268
 			public const int panelVenues = 2131296268;
 			
+			// aapt resource value: 2131296409
+			public const int PlaceListItemCategory = 2131296409;
+			
+			// aapt resource value: 2131296410
+			public const int PlaceListItemDescription = 2131296410;
+			
+			// aapt resource value: 2131296411
+			public const int PlaceListItemImage = 2131296411;
+			
+			// aapt resource value: 2131296412
+			public const int PlaceListItemTitle = 2131296412;
+			
+			// aapt resource value: 2131296413
+			public const int PlaceListItemTopPick = 2131296413;
+			
+			// aapt resource value: 2131296414
+			public const int pnlDetail = 2131296414;
+			
 			// aapt resource value: 2131296289
 			public const int postButton = 2131296289;
+			
+			// aapt resource value: 2131296415
+			public const int Postcode_EditText = 2131296415;
+			
+			// aapt resource value: 2131296416
+			public const int Proximity_SeekBar = 2131296416;
+			
+			// aapt resource value: 2131296417
+			public const int Proximity_TextView = 2131296417;
+			
+			// aapt resource value: 2131296418
+			public const int ProximityLayout = 2131296418;
 			
 			// aapt resource value: 2131296308
 			public const int pull_to_refresh_header = 2131296308;
@@ -518,6 +728,9 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2131296259
 			public const int scrollView1 = 2131296259;
 			
+			// aapt resource value: 2131296419
+			public const int search_button = 2131296419;
+			
 			// aapt resource value: 2131296337
 			public const int slidedout_cover = 2131296337;
 			
@@ -526,6 +739,9 @@ namespace BraveZa.Droid {
 			
 			// aapt resource value: 2131296324
 			public const int sliderProximity = 2131296324;
+			
+			// aapt resource value: 2131296420
+			public const int SubcategoryPicker = 2131296420;
 			
 			// aapt resource value: 2131296347
 			public const int textAddressTitle = 2131296347;
@@ -569,26 +785,89 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2131296291
 			public const int textView1 = 2131296291;
 			
+			// aapt resource value: 2131296421
+			public const int textViewCategories = 2131296421;
+			
 			// aapt resource value: 2131296295
 			public const int textViewSearch = 2131296295;
 			
 			// aapt resource value: 2131296344
 			public const int titleListItemsText = 2131296344;
 			
+			// aapt resource value: 2131296422
+			public const int topbar_menu_button = 2131296422;
+			
+			// aapt resource value: 2131296423
+			public const int topLayout = 2131296423;
+			
 			// aapt resource value: 2131296286
 			public const int txt = 2131296286;
+			
+			// aapt resource value: 2131296424
+			public const int txtDates = 2131296424;
+			
+			// aapt resource value: 2131296425
+			public const int txtDescription = 2131296425;
+			
+			// aapt resource value: 2131296426
+			public const int txtMainDesc = 2131296426;
+			
+			// aapt resource value: 2131296427
+			public const int txtOpeningTimes = 2131296427;
+			
+			// aapt resource value: 2131296428
+			public const int txtPickerItem = 2131296428;
+			
+			// aapt resource value: 2131296429
+			public const int txtPickerTitle = 2131296429;
+			
+			// aapt resource value: 2131296430
+			public const int txtTitle = 2131296430;
 			
 			// aapt resource value: 2131296287
 			public const int uploadButton = 2131296287;
 			
+			// aapt resource value: 2131296431
+			public const int venue_btn = 2131296431;
+			
 			// aapt resource value: 2131296354
 			public const int venueCategory = 2131296354;
+			
+			// aapt resource value: 2131296432
+			public const int venueDetailAddressText = 2131296432;
+			
+			// aapt resource value: 2131296433
+			public const int venueDetailDescText = 2131296433;
+			
+			// aapt resource value: 2131296434
+			public const int venueDetailImageView = 2131296434;
+			
+			// aapt resource value: 2131296435
+			public const int venueDetailWebsiteButton = 2131296435;
 			
 			// aapt resource value: 2131296355
 			public const int venueFree = 2131296355;
 			
 			// aapt resource value: 2131296351
 			public const int venueImage = 2131296351;
+			
+			// aapt resource value: 2131296436
+			public const int VenueListCellIcon = 2131296436;
+			
+			// aapt resource value: 2131296437
+			public const int VenueListCellLabelCategory = 2131296437;
+			
+			// aapt resource value: 2131296438
+			public const int VenueListCellLabelDescription = 2131296438;
+			
+			// aapt resource value: 2131296439
+			public const int VenueListCellLabelFree = 2131296439;
+			
+			// aapt resource value: 2131296440
+			public const int VenueListCellLabelName = 2131296440;
+			
+			// aapt resource value: 2131296441
+			public const int venueListView = 2131296441;
 			
 			// aapt resource value: 2131296353
 			public const int venueTime = 2131296353;
@@ -598,6 +877,9 @@ namespace BraveZa.Droid {
 			
 			// aapt resource value: 2131296358
 			public const int videoPreview = 2131296358;
+			
+			// aapt resource value: 2131296442
+			public const int web_view = 2131296442;
 			
 			// aapt resource value: 2131296356
 			public const int webView = 2131296356;
@@ -642,6 +924,12 @@ namespace BraveZa.Droid {
 			// aapt resource value: 2130903047
 			public const int Main = 2130903047;
 			
+			// aapt resource value: 2130903071
+			public const int main_header_top = 2130903071;
+			
+			// aapt resource value: 2130903072
+			public const int MallFavouritesListItemHeader = 2130903072;
+			
 			// aapt resource value: 2130903048
 			public const int Map = 2130903048;
 			
@@ -656,6 +944,12 @@ namespace BraveZa.Droid {
 			
 			// aapt resource value: 2130903052
 			public const int NoResultFoundListItem = 2130903052;
+			
+			// aapt resource value: 2130903073
+			public const int NoVenues = 2130903073;
+			
+			// aapt resource value: 2130903074
+			public const int PlaceListItem = 2130903074;
 			
 			// aapt resource value: 2130903053
 			public const int pull_to_refresh_header = 2130903053;
@@ -701,6 +995,9 @@ namespace BraveZa.Droid {
 			
 			// aapt resource value: 2130903067
 			public const int VenueList = 2130903067;
+			
+			// aapt resource value: 2130903075
+			public const int VenueListCell = 2130903075;
 			
 			// aapt resource value: 2130903068
 			public const int VenueListItem = 2130903068;

@@ -20,6 +20,14 @@ namespace BraveZa.Droid
 	public class SearchActivity : Activity
 	{
 		/// <summary>
+		/// Request codes of the screens that start this activity for a result.
+		/// </summary>
+		public enum RequestCodes
+		{
+			SearchFilters = 12345
+		}
+
+		/// <summary>
 		/// Shared with the caller through statics, so SearchFilter must be set before this activity
 		/// starts; OnCreate dereferences it and its Area without null checks.
 		/// </summary>
@@ -126,7 +134,7 @@ namespace BraveZa.Droid
 			// A minor area selects its major area's root entry here; the minor picker then
 			// restores the exact area.
 			switch (SearchActivity.SearchFilter.Area.Level) {
-			case API.Area.AreaLevel.Border:
+			case API.Area.AreaLevel.AllAreas:
 				majorAreaSpinner.SetSelection (0);
 				break;
 			case API.Area.AreaLevel.MajorArea:
@@ -388,8 +396,8 @@ namespace BraveZa.Droid
 
 			spinner.SetBackgroundDrawable(this.Resources.GetDrawable(Resource.Drawable.selector_box));
 
-			// Border level means no area restriction, so there are no minor areas to offer.
-			if (SearchActivity._selectedArea.Level == BraveZa.API.Area.AreaLevel.Border) {
+			// AllAreas level means no area restriction, so there are no minor areas to offer.
+			if (SearchActivity._selectedArea.Level == BraveZa.API.Area.AreaLevel.AllAreas) {
 				spinner.SetBackgroundDrawable(this.Resources.GetDrawable(Resource.Drawable.box_grey_nothingselectable));
 				spinner.Enabled = false;
 			} else {

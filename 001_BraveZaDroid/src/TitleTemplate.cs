@@ -24,7 +24,7 @@ namespace BraveZa.Droid
 			// Create your application here
 			
 			Window.RequestFeature(WindowFeatures.NoTitle); 
-			SetContentView(Resource.Layout.TitleTemplate);
+			SetContentView(Resource.Layout.Template_Title);
 			
 			// Subclasses fill the container by overriding SetContent.
 			SetContent(this.FindViewById<LinearLayout>(Resource.Id.content_container));

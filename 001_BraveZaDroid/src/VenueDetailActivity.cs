@@ -6,8 +6,8 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
-using Android.Content.Res;
 using Android.Locations;
+using LocationManager = Android.Locations.LocationManager;
 using Android.Net;
 using Android.OS;
 using Android.Util;
@@ -55,7 +55,7 @@ namespace BraveZa.Droid
 			headerButton.Click += (e, h) => ShowMenu();
 
 			// load all data here
-			Task.Factory.StartNew(() => APIWrapper.Instance.ReadFullVenueData(_Venue, ImageType.Medium)).ContinueWith((task) =>
+			Task.Factory.StartNew(() => APIWrapper.Instance.ReadFullVenueData(_Venue, ImageType.wide_thumbnail_image)).ContinueWith((task) =>
 			{
 				// The load finishes on a worker thread, so all view setup happens on the UI
 				// thread.

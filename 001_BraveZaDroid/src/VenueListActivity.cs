@@ -14,7 +14,7 @@ using Android.Content.PM;
 using Vici.CoolStorage;
 using Com.Google.Ads;
 using Android.Locations;
-using Android.Views.InputMethods;
+using LocationManager = Android.Locations.LocationManager;
 using Android.OS;
 
 namespace BraveZa.Droid
@@ -57,7 +57,7 @@ namespace BraveZa.Droid
 			// Limit of 10 also drives the "more pages" check in ReadNextData, which tests the
 			// result count against 10.
 			base.currentFilter.Limit = 10;
-			base.currentFilter.ImageType = ImageType.Small;
+			base.currentFilter.ImageType = ImageType.small_thumbnail_image;
 
 			// The filter must exist before base.OnCreate runs, and the buttons and list below are
 			// looked up only after it has set the content.
@@ -279,7 +279,7 @@ namespace BraveZa.Droid
 		{
 			base.SetContent (container);
 
-			View content = base.LayoutInflater.Inflate(Resource.Layout.venueList, container, false);
+			View content = base.LayoutInflater.Inflate(Resource.Layout.VenueList, container, false);
 			container.AddView(content);
 
 			VenueListView = content.FindViewById(Resource.Id.venueListView) as PullToRefreshListView;
@@ -319,7 +319,7 @@ namespace BraveZa.Droid
 
 			// Facilities are cleared and the tag reset on every page, so each search uses only the
 			// tag of the selected tab.
-			currentFilter.ImageType = ImageType.Small;
+			currentFilter.ImageType = ImageType.small_thumbnail_image;
 			currentFilter.Facilities.Clear();
 			currentFilter.EditorialTag = null;
 
@@ -398,7 +398,7 @@ namespace BraveZa.Droid
 			// Large-image details for the new page are fetched in the background after the list is
 			// already filled.
 			Task.Factory.StartNew(()=>{
-				APIWrapper.Instance.ReadFullVenueData(venues, ImageType.Large);
+				APIWrapper.Instance.ReadFullVenueData(venues, ImageType.large_thumbnail_image);
 			});
 		}
 
@@ -490,7 +490,7 @@ namespace BraveZa.Droid
 		{
 			IPickerItem item = items[position];
 
-			LinearLayout row = context.LayoutInflater.Inflate(Resource.Layout.pickerItem, parent, false) as LinearLayout;
+			LinearLayout row = context.LayoutInflater.Inflate(Resource.Layout.SpinnerItem, parent, false) as LinearLayout;
 
 			TextView text = row.FindViewById(Resource.Id.txtPickerItem) as TextView;
 			text.Text = item.DisplayName;

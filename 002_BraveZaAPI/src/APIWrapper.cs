@@ -8,6 +8,7 @@ using System.Net;
 using System.Text;
 using System.Xml;
 using Android.App;
+using Activity = Android.App.Activity;
 using Android.Content;
 using Java.Net;
 using Vici.CoolStorage;
@@ -267,7 +268,7 @@ namespace BraveZa.API
                     search.Remove(search.Length - 1, 1);
                 }
 
-                if (filter.Area != null && filter.Area.Level != Area.AreaLevel.None)
+                if (filter.Area != null && filter.Area.Level != Area.AreaLevel.AllAreas)
                 {
                     search.Append("&area=");
                     search.Append(filter.Area.Name);
@@ -296,7 +297,7 @@ namespace BraveZa.API
                     filter.SortBy = SearchFilter.SortOrder.Distance;
                 }
 
-                if (filter.SortBy != SearchFilter.SortOrder.None)
+                if (filter.SortBy != SearchFilter.SortOrder.Default)
                 {
                     search.Append("&sort=");
                     // The enum name is lowercased, e.g. Distance becomes "distance".
@@ -929,7 +930,7 @@ namespace BraveZa.API
                     search.Append("&partner-type=consumer");
                 }
 
-                if (filter.Area != null && filter.Area.Level != Area.AreaLevel.None)
+                if (filter.Area != null && filter.Area.Level != Area.AreaLevel.AllAreas)
                 {
                     search.Append("&area=");
                     search.Append(filter.Area.Name);
@@ -947,7 +948,7 @@ namespace BraveZa.API
                     filter.SortBy = SearchFilter.SortOrder.Distance;
                 }
 
-                if (filter.SortBy != SearchFilter.SortOrder.None)
+                if (filter.SortBy != SearchFilter.SortOrder.Default)
                 {
                     search.Append("&sort=");
                     search.Append(filter.SortBy.ToString().ToLower());
@@ -1425,7 +1426,7 @@ namespace BraveZa.API
         #region constants
 
         // All our constants centralized in one place
-        const string api = "https://api.citylistings.example/";
+        static readonly string api = Environment.GetEnvironmentVariable("BRAVEZA_API") ?? "https://api.citylistings.example/";
         const string signature = "user=YOUR_USER_ID&token=YOUR_API_TOKEN";
 
         /// <summary>

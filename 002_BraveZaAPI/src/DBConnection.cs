@@ -2,13 +2,7 @@ using System;
 using System.Linq;
 using System.IO;
 
-using Android.App;
 using Android.Content;
-using Android.Database.Sqlite;
-using Android.OS;
-using Android.Runtime;
-using Android.Util;
-using Android.Widget;
 
 using Vici.CoolStorage;
 

@@ -144,7 +144,7 @@ namespace BraveZa.API
 
                 // The root area counts as no area. A freshly reset filter, whose Area is RootArea,
                 // adds nothing here.
-                if ((Area != null) && (Area.Level != Area.AreaLevel.RootArea)) //i.e. ignore the rootArea
+                if ((Area != null) && (Area.Level != Area.AreaLevel.AllAreas)) //i.e. ignore the rootArea
                 {
                     sb.Append(Area.DisplayName);
                     sb.Append(" - ");

@@ -1,7 +1,5 @@
 using System;
 using Vici.CoolStorage;
-using BraveZa.API.Databinding;
-using Vici.Core.Utilities;
 
 namespace BraveZa.API
 {
