@@ -158,9 +158,9 @@ namespace BraveZa.API
 
 		public static string GetDBPath()
 		{
-			// The database lives in a "Database" folder under the personal folder, which is
+			// The database lives in a "Database" folder under the home folder, which is
 			// created on first use.
-			var path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "Database");
+			var path = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), "Database");
 			if (!Directory.Exists(path)) Directory.CreateDirectory(path);
 			return Path.Combine(path, "BraveZa.db3");
 		}
