@@ -52,7 +52,7 @@ namespace Android.Host
 
 		public static void Invoke(Action a) { Invoke<object>(() => { a(); return null; }); }
 
-		// Waits until the queue is empty, no UI or pool work runs, and that has lasted quietMs.
+		// Waits until the queue is empty, no UI or tracked work runs, and that has lasted quietMs.
 		public static void WaitIdle(int quietMs = 150, int timeoutMs = 30000)
 		{
 			var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
