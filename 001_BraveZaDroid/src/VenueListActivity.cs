@@ -158,8 +158,7 @@ namespace BraveZa.Droid
 					// On any failure the search falls back to no radius limit.
 					currentFilter.Radius = 0;
 				}
-			});
-			Task.Factory.StartNew(Reload);
+			}).ContinueWith(t => Reload());
 
 			this.VenueListView.SetOnRefreshListener(new RefreshListener(this));
 
