@@ -133,6 +133,7 @@ namespace BraveZa.Droid
 
         protected void HandleFilterUpdated()
         {
+            locations.Clear();
             pinOverlays.Items.Clear();
             LoadData(false, true);
         }

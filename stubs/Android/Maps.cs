@@ -1,6 +1,7 @@
 // Stand-in for Android.GoogleMaps (a renderer: nothing is drawn), Android.Locations (the device's fix) and Com.Google.Ads (ads are only recorded).
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
@@ -74,12 +75,12 @@ namespace Android.GoogleMaps
 		readonly MapView map;
 		internal MapController(MapView map) { this.map = map; }
 
-		public void SetCenter(GeoPoint point) { map.MapCenter = point; map.Moved = DateTime.UtcNow; }
+		public void SetCenter(GeoPoint point) { map.MapCenter = point; Moved(); }
 
 		public int SetZoom(int zoomLevel)
 		{
 			map.ZoomLevel = Math.Max(1, Math.Min(21, zoomLevel));
-			map.Moved = DateTime.UtcNow;
+			Moved();
 			return map.ZoomLevel;
 		}
 
@@ -87,8 +88,16 @@ namespace Android.GoogleMaps
 		public void ZoomToSpan(int latSpanE6, int lonSpanE6)
 		{
 			int z = 21;
-			while (z > 1) { SetZoom(z); if (map.LatitudeSpan >= latSpanE6 && map.LongitudeSpan >= lonSpanE6) break; z--; }
+			while (z > 1) { map.ZoomLevel = z; if (map.LatitudeSpan >= latSpanE6 && map.LongitudeSpan >= lonSpanE6) break; z--; }
 			SetZoom(z);
+		}
+
+		// The device is busy until the app's map timers (events restart 2 s after a move, then a 0.5 s poll) can have noticed the move.
+		void Moved()
+		{
+			map.Moved = DateTime.UtcNow;
+			UiThread.Busy(1);
+			Task.Delay(2300).ContinueWith(t => UiThread.Busy(-1), TaskScheduler.Default);
 		}
 	}
 
