@@ -52,7 +52,7 @@ namespace Android.Host
 
 		public static void Invoke(Action a) { Invoke<object>(() => { a(); return null; }); }
 
-		// Waits until the queue is empty, no UI or tracked work runs, and that has lasted quietMs.
+		// Waits until the queue is empty, no UI or tracked work runs, no pool work waits to start, and that has lasted quietMs.
 		public static void WaitIdle(int quietMs = 150, int timeoutMs = 30000)
 		{
 			var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
@@ -60,7 +60,7 @@ namespace Android.Host
 			{
 				lock (gate)
 				{
-					if (queue.Count > 0 || running > 0 || busy > 0) lastActive = DateTime.UtcNow;
+					if (queue.Count > 0 || running > 0 || busy > 0 || ThreadPool.PendingWorkItemCount > 0) lastActive = DateTime.UtcNow;
 					else if ((DateTime.UtcNow - lastActive).TotalMilliseconds >= quietMs) return;
 				}
 				Thread.Sleep(20);
