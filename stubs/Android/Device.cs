@@ -264,13 +264,11 @@ namespace Android.Host
 			}
 		}
 
-		// A drag of the front map: once the app's own moves have settled, the centre is moved between
-		// touch down and up, then the map's change timers are given time to notice it.
+		// A drag of the front map: once the app's own moves have settled (the idle wait covers them),
+		// the centre is moved between touch down and up, then the map's change timers are given time to notice it.
 		void Pan(double lat, double lon)
 		{
 			var map = UiThread.Invoke(FrontMap);
-			var wait = map.Moved.AddMilliseconds(2300) - DateTime.UtcNow;
-			if (wait > TimeSpan.Zero) Thread.Sleep(wait);
 			UiThread.WaitIdle();
 			UiThread.Invoke(() =>
 			{

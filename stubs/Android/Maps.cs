@@ -36,8 +36,6 @@ namespace Android.GoogleMaps
 
 	public class MapView : ViewGroup, IProjection
 	{
-		internal DateTime Moved;
-
 		public MapView(Context context, IAttributeSet attrs) : base(context, attrs)
 		{
 			MapCenter = new GeoPoint(0, 0);
@@ -95,7 +93,6 @@ namespace Android.GoogleMaps
 		// The device is busy until the app's map timers (events restart 2 s after a move, then a 0.5 s poll) can have noticed the move.
 		void Moved()
 		{
-			map.Moved = DateTime.UtcNow;
 			UiThread.Busy(1);
 			Task.Delay(2300).ContinueWith(t => UiThread.Busy(-1), TaskScheduler.Default);
 		}
