@@ -50,8 +50,7 @@ namespace BraveZa.Droid
             // Set in the UI continuation when the event carries one of the tags below; it is not
             // read afterwards in this method.
             bool showSponsor = true;
-            // Passed as out to ReadEventVenues from the background task; nothing in this method
-            // reads it afterwards.
+            // Passed as out to ReadEventVenues from the background task; the continuation shows it.
             String apiError = null;
             
             base.OnCreate (bundle);
@@ -79,6 +78,10 @@ namespace BraveZa.Droid
 				// The continuation runs on a pool thread, so all view work is marshalled back to
 				// the UI thread.
 				RunOnUiThread(() => {
+					// A failed load is told; the views show what the list had already read.
+					if (task.IsFaulted || !String.IsNullOrEmpty (apiError))
+						Toast.MakeText (this, apiError ?? task.Exception.InnerException.Message, ToastLength.Short).Show ();
+
 					FindViewById<BackgroundedTextView>(Resource.Id.txtTitle).Text = _Event.Name;
 					FindViewById<TextView>(Resource.Id.txtDates).Text = _Event.DatesText;
 					FindViewById<TextView>(Resource.Id.txtOpeningTimes).Text = _Event.TimesText;
@@ -194,6 +197,9 @@ namespace BraveZa.Droid
 								// directions intent opens.
 								_locMgr.RequestLocationUpdates (locationProvider, 50, 0.5f, this);
 							} catch {
+								// No enabled provider: no fix will come to close the dialog.
+								if (progressDialog != null)
+									progressDialog.Dismiss ();
 							}
 						}
 					};
@@ -355,7 +361,7 @@ namespace BraveZa.Droid
             RunOnUiThread (()=> {
                 // The dialog is created only by the directions button; this callback is expected
                 // only after that button started updates.
-                progressDialog.Hide();
+                progressDialog.Dismiss();
             });
 
             // One-shot: stop after the first fix so repeated fixes don't open several map intents.
@@ -403,8 +409,10 @@ namespace BraveZa.Droid
             // Stop listening for location updates
             if (_locMgr != null) {
                 // Stops location updates when the screen is paused so none arrive while it is in
-                // the background.
+                // the background; the dialog waiting for a fix goes with them.
                 _locMgr.RemoveUpdates (this);
+                if (progressDialog != null)
+                    progressDialog.Dismiss ();
             }
         }
 

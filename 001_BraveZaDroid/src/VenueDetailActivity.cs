@@ -122,7 +122,12 @@ namespace BraveZa.Droid
 							// removes them after the first fix.
 							_locMgr.RequestLocationUpdates(locationProvider, 50, 0.5f, this);
 						}
-						catch { }
+						catch
+						{
+							// No enabled provider: no fix will come to close the dialog.
+							if (progressDialog != null)
+								progressDialog.Dismiss();
+						}
 					};
 
 					FindViewById(Resource.Id.ActionMenuCalendar).Enabled = false;
@@ -338,7 +343,7 @@ namespace BraveZa.Droid
 		public void OnLocationChanged(Android.Locations.Location location)
 		{
 			// Only the first fix is used; updates are removed right after it.
-			RunOnUiThread(() => progressDialog.Hide());
+			RunOnUiThread(() => progressDialog.Dismiss());
 
 			_locMgr.RemoveUpdates(this);
 
@@ -364,9 +369,14 @@ namespace BraveZa.Droid
 		{
 			base.OnPause();
 
-			// Stops pending location updates when the activity leaves the foreground.
+			// Stops pending location updates, and the dialog waiting for them, when the activity
+			// leaves the foreground.
 			if (_locMgr != null)
+			{
 				_locMgr.RemoveUpdates(this);
+				if (progressDialog != null)
+					progressDialog.Dismiss();
+			}
 		}
 		
 		#region Context menus

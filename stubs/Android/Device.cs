@@ -252,7 +252,8 @@ namespace Android.Host
 						top.OnKeyUp(Keycode.Back, new KeyEvent(KeyEventActions.Up, Keycode.Back));
 					break;
 				case "gps":
-					LocationManager.SetFix(Double(p, 1), Double(p, 2));
+					if (p.Length > 1 && p[1] == "off") LocationManager.Off = true;
+					else LocationManager.SetFix(Double(p, 1), Double(p, 2));
 					break;
 				case "quit":
 					top.OnPause();

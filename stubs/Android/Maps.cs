@@ -179,17 +179,20 @@ namespace Android.Locations
 	{
 		static readonly List<ILocationListener> listeners = new List<ILocationListener>();
 		internal static Location Fix;
+		internal static bool Off;
 
-		public string GetBestProvider(Criteria criteria, bool enabledOnly) { return "gps"; }
+		public string GetBestProvider(Criteria criteria, bool enabledOnly) { return Off ? null : "gps"; }
 
 		public Location GetLastKnownLocation(string provider)
 		{
+			if (provider == null) throw new ArgumentException("invalid provider: null");
 			var f = Fix;
 			return f == null ? null : new Location(provider) { Latitude = f.Latitude, Longitude = f.Longitude };
 		}
 
 		public void RequestLocationUpdates(string provider, long minTime, float minDistance, ILocationListener listener)
 		{
+			if (provider == null) throw new ArgumentException("invalid provider: null");
 			lock (listeners) if (!listeners.Contains(listener)) listeners.Add(listener);
 			if (Fix != null) Deliver(listener);
 		}
@@ -199,11 +202,13 @@ namespace Android.Locations
 		internal static void Reset()
 		{
 			Fix = null;
+			Off = false;
 			lock (listeners) listeners.Clear();
 		}
 
 		internal static void SetFix(double latitude, double longitude)
 		{
+			Off = false;
 			Fix = new Location("gps") { Latitude = latitude, Longitude = longitude };
 			lock (listeners) listeners.ForEach(Deliver);
 		}

@@ -60,11 +60,14 @@ namespace BraveZa.Tests
 		[Fact]
 		public void TheServiceDownGivesTheErrorRow()
 		{
-			var p = Phone.Start();
+			var p = WhatsOn();
 			Listings.Stop();
 			try
 			{
-				var s = p.Run("menu", "item menuListView 1", "screen");
+				var s = p.Run("item eventListView 1", "screen");
+				Assert.Contains("txtTitle BackgroundedTextView \"Monet and the Thames\"", s);
+				Assert.Contains("toast \"Error", s);
+				s = p.Run("menu", "item menuListView 1", "screen");
 				Assert.Contains("row 1: \"Error searching events.\\nPlease check your internet connection.\"", s);
 			}
 			finally { Listings.Start(); }
@@ -156,7 +159,8 @@ namespace BraveZa.Tests
 			Assert.StartsWith("MappingActivity", s);
 			Assert.Contains("centre=51.508900,-0.128300", s);
 			Assert.Matches("pin \\d \"Monet and the Thames\"", s);
-			s = p.Run("back", "click btnMenuDirections", "gps 51.5 -0.12", "screen");
+			Assert.DoesNotContain("progress \"", p.Run("back", "gps off", "click btnMenuDirections", "screen"));
+			s = p.Run("gps 51.5 -0.12", "click btnMenuDirections", "screen");
 			Assert.Contains("intent android.intent.action.VIEW data=http://maps.google.com/maps?saddr=51.5,-0.12&daddr=51.5089,-0.1283", s);
 		}
 

@@ -45,6 +45,11 @@ namespace BraveZa.Tests
 			var screen = p.Run("gps 48.8566 2.3522", "menu", "item menuListView 2", "click btnAll", "screen");
 			Assert.Contains("txtPickerTitle TextView \"All\"", screen);
 			Assert.Contains("row 10: \"The O2 Arena\"", screen);
+
+			// With location off a search by distance is made from the default spot too.
+			screen = Phone.Start().Run("gps off", "menu", "item menuListView 2", "click search_button", "item DistanceFilterPicker 1",
+				"seek Proximity_SeekBar 2500", "click busy_search_button", "screen");
+			Assert.Contains("row 1: \"Big Screens London\"", screen);
 		}
 
 		[Fact]
@@ -115,6 +120,7 @@ namespace BraveZa.Tests
 			Assert.Contains("row 1: \"Buckingham Palace\"", screen);
 			Assert.Contains("row 2: \"Shakespeare's Globe\"", screen);
 			Assert.DoesNotContain("row 3:", screen);
+			Assert.DoesNotContain("progress \"", p.Run("back", "gps off", "click ActionMenuRoute", "screen"));
 		}
 	}
 }
