@@ -117,7 +117,10 @@ namespace BraveZa.Droid
 					}
 				}
 				catch
-				{}
+				{
+					currentFilter.Latitude = LocationServices.DefaultLocation_Trafalgar.Latitude;
+					currentFilter.Longitude = LocationServices.DefaultLocation_Trafalgar.Longitude;
+				}
 			});
 
 			titleView = FindViewById(Resource.Id.txtPickerTitle) as TextView;
@@ -234,12 +237,14 @@ namespace BraveZa.Droid
 		}
 			
 		/// <summary>
-		/// Unlike the venue list, the dialog is posted straight to the UI thread, so it is queued
-		/// before Populate's dismiss.
+		/// The dialog is posted straight to the UI thread, so it is queued before Populate's
+		/// dismiss; one still shown by an overlapping load is dismissed first.
 		/// </summary>
 		private void StartProgressbar()
 		{
 			RunOnUiThread( () => {
+				if(progressDialog != null)
+					progressDialog.Dismiss();
 				progressDialog = ProgressDialog.Show(this, string.Empty, "Loading..", true);
 				progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
 			});
@@ -272,6 +277,9 @@ namespace BraveZa.Droid
 			}
 
 			RunOnUiThread(() => {
+				// The list is changed only on the UI thread, where the adapter reads it.
+				_EventList.InsertRange(_EventList.Count, events);
+
 				// Fewer than 10 results, or none, ends paging by hiding the load-more header.
 				if(events.Count == 0 || (events.Count % 10 != 0))
 				{
@@ -283,8 +291,6 @@ namespace BraveZa.Droid
 					EventListView.ShowHeader();
 				}
 			});
-
-			_EventList.InsertRange(_EventList.Count, events);
 
 			eventAdapter.Error = error;
 

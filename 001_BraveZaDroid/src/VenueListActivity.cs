@@ -155,8 +155,10 @@ namespace BraveZa.Droid
 				}
 				catch (Exception)
 				{
-					// On any failure the search falls back to no radius limit.
+					// On any failure the search falls back to the default spot with no radius limit.
 					currentFilter.Radius = 0;
+					currentFilter.Latitude = LocationServices.DefaultLocation_Trafalgar.Latitude;
+					currentFilter.Longitude = LocationServices.DefaultLocation_Trafalgar.Longitude;
 				}
 			}).ContinueWith(t => Reload());
 
@@ -298,13 +300,13 @@ namespace BraveZa.Droid
 			
 		private void StartProgressbar()
 		{
-			// The dialog is created from a posted task, so Populate may run before it exists and
-			// leave it showing.
-			Task.Factory.StartNew(()=>{
-				RunOnUiThread( () => {
-					progressDialog = Android.App.ProgressDialog.Show(this, string.Empty, "Loading..", true);
-					progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
-				});
+			// The dialog is posted straight to the UI thread, so it is queued before Populate's
+			// dismiss; one still shown by an overlapping load is dismissed first.
+			RunOnUiThread( () => {
+				if(progressDialog != null)
+					progressDialog.Dismiss();
+				progressDialog = Android.App.ProgressDialog.Show(this, string.Empty, "Loading..", true);
+				progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
 			});
 		}
 			
@@ -345,6 +347,9 @@ namespace BraveZa.Droid
 			}
 
 			RunOnUiThread(() => {
+				// The list is changed only on the UI thread, where the adapter reads it.
+				_VenueList.InsertRange(_VenueList.Count, venues);
+
 				// A short page (e.g. 7 of 10) or an empty page means nothing more to load, so the
 				// load-more header is hidden; a full page of 10 keeps it.
 				if(venues.Count == 0 || (venues.Count % 10 != 0))
@@ -357,8 +362,6 @@ namespace BraveZa.Droid
 					VenueListView.ShowHeader();
 				}
 			});
-
-			_VenueList.InsertRange(_VenueList.Count, venues);
 
 			this.listAdapter.Error = error;
 
