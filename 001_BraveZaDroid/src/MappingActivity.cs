@@ -316,8 +316,10 @@ namespace BraveZa.Droid
 		{
 			RunOnUiThread(() =>Toast.MakeText(this, "Loading event...", ToastLength.Short).Show());
 			
+			// Kept apart from the field, which an overlapping load replaces.
+			PinItemizedOverlay overlay = null;
 			Task.Factory.StartNew(() => {
-				pinOverlays = new PinItemizedOverlay(this, this.Resources.GetDrawable(Resource.Drawable.pin));
+				overlay = pinOverlays = new PinItemizedOverlay(this, this.Resources.GetDrawable(Resource.Drawable.pin));
 				pinOverlays.mapView = mapView;
 
 				foreach (Venue venue in Event.Venues)
@@ -329,7 +331,7 @@ namespace BraveZa.Droid
 				}
 				}).ContinueWith(task => {
 					RunOnUiThread (() => {
-						mapView.Overlays.Add(pinOverlays);
+						mapView.Overlays.Add(overlay);
 						
 						try
 						{
@@ -355,15 +357,16 @@ namespace BraveZa.Droid
 		{
 			RunOnUiThread (() => Toast.MakeText(this, "Loading venue...", ToastLength.Short).Show());
 			
+			PinItemizedOverlay overlay = null;
 			Task.Factory.StartNew(() => {
-				pinOverlays = new PinItemizedOverlay(this, this.Resources.GetDrawable(Resource.Drawable.pin));
+				overlay = pinOverlays = new PinItemizedOverlay(this, this.Resources.GetDrawable(Resource.Drawable.pin));
 				pinOverlays.mapView = mapView;
 				
 				//create markers for venues.
 				PopulateLocations(SetMapLocations(Venue, null));
 				}).ContinueWith(task => {
 					RunOnUiThread (() => {
-						mapView.Overlays.Add(pinOverlays);
+						mapView.Overlays.Add(overlay);
 						
 						// Note: we only want to zoom to the venue on first (entry) page loads,
 						//       not on filter updates etc.
@@ -437,7 +440,7 @@ namespace BraveZa.Droid
 			// http://stackoverflow.com/questions/9855252/why-does-my-android-button-event-fire-twice
 			locateMe.Touch -= HandleTouchLocateMe;
 			// Removing before adding keeps the handler attached only once. Touch fires for each
-			// touch event, so one press can run this handler several times.
+			// touch event, so the handler acts on the up of a press only.
 			locateMe.Touch += HandleTouchLocateMe;
 		}
 		
@@ -460,6 +463,8 @@ namespace BraveZa.Droid
 		/// </summary>
 		void HandleTouchLocateMe (object sender, View.TouchEventArgs e)
 		{
+			if (e.Event.Action != MotionEventActions.Up)
+				return;
 			SetCurrentPosition(true);
 			LoadData(false, false);
 		}
@@ -578,7 +583,12 @@ namespace BraveZa.Droid
 					
 					System.Console.WriteLine("READING LOCATION FINISHED");
 				}
-				catch{}
+				catch
+				{
+					// No enabled provider: the pin goes to the default spot.
+					currentLat = LocationServices.DefaultLocation_Trafalgar.Latitude;
+					currentLong = LocationServices.DefaultLocation_Trafalgar.Longitude;
+				}
 				}).ContinueWith(task => {
 					RunOnUiThread(() => {
 						var _currentLat = currentLat;

@@ -38,6 +38,9 @@ namespace BraveZa.Droid
         /// </summary>
         private GeoPoint lastLoadedPoint = new GeoPoint(0, 0);
         private DateTime lastLoadData = DateTime.MinValue;
+        // A load asked for while another runs, made when that one ends.
+        private bool reloadPending;
+        private bool reloadZoom;
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -167,11 +170,16 @@ namespace BraveZa.Droid
             // The loading flag and time gap are checked on the calling thread without locking; two
             // loads can start only if called from different threads at once.
             if (loading)
+            {
+                reloadPending = true;
+                reloadZoom = zoomToResult;
                 return;
-            // Loads within 500 ms of the previous start are dropped, not queued.
+            }
+            // Loads within 500 ms of the previous start are dropped, not queued, unless the pins
+            // were cleared for them.
             var ts = TimeSpan.FromTicks(DateTime.Now.Ticks - lastLoadData.Ticks);
             // avoid multiple requests made too close....
-            if (ts.TotalMilliseconds < 500)
+            if (ts.TotalMilliseconds < 500 && pinOverlays.Items.Count > 0)
                 return;
             loading = true;
             lastLoadData = DateTime.Now;
@@ -224,10 +232,9 @@ namespace BraveZa.Droid
                     {
                         PopulateDataFromAPI(out this.apiError, zoomToResult);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        // On an exception apiError keeps its previous value, so the final toast
-                        // may show an older message or "Loaded.".
+                        this.apiError = ex.Message;
                         loading = false;
                         // Discard error
                     }
@@ -250,6 +257,14 @@ namespace BraveZa.Droid
                         Toast.MakeText(this, "Loaded.", ToastLength.Short).Show();
                     else
                         Toast.MakeText(this, this.apiError, ToastLength.Short).Show();
+                    // The pins the ended load added are of the old kind or filter.
+                    if (reloadPending)
+                    {
+                        reloadPending = false;
+                        locations.Clear();
+                        pinOverlays.Items.Clear();
+                        LoadData(false, reloadZoom);
+                    }
                     sw.Stop();
                     System.Console.WriteLine("Map data added to the map in:" + sw.ElapsedMilliseconds);
                     sw.Reset();

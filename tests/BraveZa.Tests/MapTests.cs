@@ -52,6 +52,10 @@ namespace BraveZa.Tests
 			Assert.DoesNotContain("dialog", s);
 			Assert.Contains("centre=51.519400,-0.127000 zoom=16\n", s);
 			Assert.Equal(new[] { "", "Big Screen Opera", "Big Screen Opera" }, Sorted(s));
+			Assert.Single(Regex.Matches(s, "toast \"Loading event...\""));
+
+			// With location off the pin and centre go to the default spot.
+			Assert.Contains("centre=51.507950,-0.128149 zoom=16\n", p.Run("gps off", "click locate_me", "screen"));
 		}
 
 		[Fact]
@@ -96,7 +100,6 @@ namespace BraveZa.Tests
 			Assert.Equal(2, Pins(s).Count(t => t == "Big Screens London"));
 			Assert.DoesNotContain("Monet and the Thames", Pins(s));
 
-			Thread.Sleep(500); // LoadData drops a load that starts within 500 ms of the last one
 			s = p.Run("click event_btn", "screen");
 			Assert.Contains("event_btn Button \"What's on\" [selected]\n", s);
 			Assert.Equal(NearTrafalgar, Sorted(s));
