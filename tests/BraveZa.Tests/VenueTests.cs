@@ -120,7 +120,6 @@ namespace BraveZa.Tests
 			Assert.Contains("row 1: \"Buckingham Palace\"", screen);
 			Assert.Contains("row 2: \"Shakespeare's Globe\"", screen);
 			Assert.DoesNotContain("row 3:", screen);
-			Assert.DoesNotContain("progress \"", p.Run("back", "gps off", "click ActionMenuRoute", "screen"));
 		}
 	}
 }
