@@ -74,12 +74,13 @@ namespace BraveZa.Droid
 				lineTextView.Text = stringToTry;
 
 				// Lines must stay 50 pixels narrower than the view.
-				if (lineTextView.Paint.MeasureText (this.text, lastLineStartIndex, nextWordStartIndex - 1) > this.Width - 50) {
+				if (lineTextView.Paint.MeasureText (this.text, lastLineStartIndex, nextWordStartIndex) > this.Width - 50) {
 					// Nothing fits yet, so this word alone is wider than the view; it becomes its
 					// own line anyway, otherwise the loop would retry the same word forever.
 					if (nextLineStartIndex == lastLineStartIndex) {
 						// We've exceeded max width - so just leave it
-						nextLineStartIndex = nextWordStartIndex;
+						nextLineStartIndex = nextWordStartIndex + 1;
+						continue;
 					} 
 					
 					lineTextView.Text = this.text.Substring (lastLineStartIndex, nextLineStartIndex - lastLineStartIndex - 1);
