@@ -58,8 +58,8 @@ namespace BraveZa.Droid
 			contextActivity = context;
 			_Message = message;
 			FacebookService facebookService = new FacebookService (AppId, AppSecret);
-			// With a token already held the web sign-in is skipped; without one the message is not
-			// posted after sign-in, only the app returns to the calling activity.
+			// With a token already held the web sign-in is skipped; without one the message is
+			// posted once sign-in has given a token, as the app returns to the calling activity.
 			if (AccessToken != null) {
 				facebookService.AuthenticateWith (AccessToken);
 				facebookService.BeginAsyncPostMessage (message, (postResponse) => MessageSend (postResponse), (error) => { });
@@ -107,6 +107,7 @@ namespace BraveZa.Droid
 				} else {
 					AccessToken = accessToken;
 					service.AuthenticateWith (AccessToken);	
+					service.BeginAsyncPostMessage (_Message, (postResponse) => MessageSend (postResponse), (error) => ReportError (error));
 					if (contextActivity != null) {
 						Console.WriteLine ("Authorized, navigating back.");
 						// The token callback may arrive off the UI thread, so dialog and
@@ -114,7 +115,7 @@ namespace BraveZa.Droid
 						WebViewActivity.CurrentActivity.RunOnUiThread(() => {
 							if(progressDialog!=null)
 							{
-								progressDialog.Hide();
+								progressDialog.Dismiss();
 								progressDialog = null;
 							}
 						var intent = new Intent (WebViewActivity.CurrentActivity, contextActivity.GetType ());

@@ -200,12 +200,12 @@ namespace BraveZa.Tests
 				Assert.StartsWith("EventDetailActivity", s);
 				Assert.Contains("txtTitle BackgroundedTextView \"Monet and the Thames\"", s);
 				Assert.Contains("Authorized, navigating back.", log.ToString());
-				Assert.DoesNotContain("toast", s);
-				Assert.DoesNotContain("Facebook post:", log.ToString());
+				Assert.Contains("toast \"You shared this\"", s);
+				Assert.Contains("Facebook post: Monet and the Thames " + Monet + " via @braveza", log.ToString());
 
 				s = p.Run("click btnMenuMore", "choose 1", "screen");
 				Assert.Contains("toast \"You shared this\"", s);
-				Assert.Contains("Facebook post: Monet and the Thames " + Monet + " via @braveza", log.ToString());
+				Assert.Equal(2, log.ToString().Split("Facebook post:").Length - 1);
 				Assert.StartsWith("EventListActivity", p.Run("back", "screen"));
 			}
 			finally { Console.SetOut(stdout); }
