@@ -436,10 +436,12 @@ namespace BraveZa.Droid
         }
 
         /// <summary>
-        /// The success flag is ignored; the same toast shows either way.
+        /// The toast shows only when the post succeeded.
         /// </summary>
         public void FacebookSend (bool success)
         {
+            if (!success)
+                return;
             RunOnUiThread (()=> {
                 Toast.MakeText (this, "You shared this", ToastLength.Short).Show ();
             }

@@ -62,7 +62,7 @@ namespace BraveZa.Droid
 			// posted once sign-in has given a token, as the app returns to the calling activity.
 			if (AccessToken != null) {
 				facebookService.AuthenticateWith (AccessToken);
-				facebookService.BeginAsyncPostMessage (message, (postResponse) => MessageSend (postResponse), (error) => { });
+				facebookService.BeginAsyncPostMessage (message, (postResponse) => MessageSend (postResponse), (error) => ReportError (error));
 			} else {
 				Uri authorizationUri = facebookService.GetAuthorizationUri (CallbackUrl);
 				// WebViewActivity reads these statics when it starts, so they must be set before
@@ -144,6 +144,13 @@ namespace BraveZa.Droid
 		private static void ReportError (FacebookServiceError error)
 		{
 			Console.WriteLine ("error: " + error.ToString()); 
+			contextActivity.RunOnUiThread (() => {
+				if (progressDialog != null) {
+					progressDialog.Dismiss ();
+					progressDialog = null;
+				}
+			});
+			BackAction.Invoke (false);
 		}
 	}
 }

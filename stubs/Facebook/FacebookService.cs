@@ -14,6 +14,9 @@ namespace BraveZa.Droid
 
 	public class FacebookService
 	{
+		/// <summary>Set by a test: the token exchange then gives no token.</summary>
+		public static bool NoToken;
+
 		string accessToken;
 
 		public FacebookService(string appId, string appSecret)
@@ -35,7 +38,7 @@ namespace BraveZa.Droid
 
 		public void BeginAsyncGetAccessToken(string callbackUrl, string code, Action<string> onToken, Action<FacebookServiceError> onError)
 		{
-			Task.Run(() => onToken("token-" + code));
+			Task.Run(() => onToken(NoToken ? null : "token-" + code));
 		}
 
 		public void BeginAsyncPostMessage(string message, Action<FacebookPostResponse> onPosted, Action<FacebookServiceError> onError)

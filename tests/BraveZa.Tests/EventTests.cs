@@ -212,6 +212,21 @@ namespace BraveZa.Tests
 		}
 
 		[Fact]
+		public void FacebookSignInWithoutATokenClosesItsProgressDialog()
+		{
+			FacebookClient.AccessToken = null;
+			FacebookService.NoToken = true;
+			try
+			{
+				var s = WhatsOn().Run("item eventListView 1", "click btnMenuMore", "choose 1", "screen");
+				Assert.StartsWith("WebViewActivity", s);
+				Assert.DoesNotContain("progress", s);
+				Assert.DoesNotContain("toast", s);
+			}
+			finally { FacebookService.NoToken = false; }
+		}
+
+		[Fact]
 		public void TwitterOpensTheTweetPage()
 		{
 			var p = WhatsOn();
