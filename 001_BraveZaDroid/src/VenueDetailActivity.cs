@@ -391,7 +391,8 @@ namespace BraveZa.Droid
 
 		public void TwitterSend(bool success)
 		{
-			RunOnUiThread(() => { Toast.MakeText(this, "You shared this", ToastLength.Short).Show(); });
+			if (success)
+				RunOnUiThread(() => { Toast.MakeText(this, "You shared this", ToastLength.Short).Show(); });
 		}
 		#endregion
 	}
