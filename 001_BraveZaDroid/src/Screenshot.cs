@@ -19,8 +19,8 @@ namespace BraveZa.Droid
 
         public Screenshot(Activity activity)
         {
-            // A layout resource id is passed to FindViewById here, which looks up view ids.
-            var rootView = activity.FindViewById(Resource.Layout.Main).RootView;
+            // The root of the activity's content view is its whole window.
+            var rootView = activity.FindViewById(Android.Resource.Id.Content).RootView;
             this.rootView = rootView;
         }
 

@@ -51,7 +51,7 @@ namespace Android.App
 			OnContentChanged();
 		}
 
-		public View FindViewById(int id) { return Decor == null ? null : Decor.FindViewById(id); }
+		public View FindViewById(int id) { return Decor == null ? null : id == Android.Resource.Id.Content ? Decor : Decor.FindViewById(id); }
 		public T FindViewById<T>(int id) where T : View { return FindViewById(id) as T; }
 
 		public void StartActivityForResult(Intent intent, int requestCode) { Device.Open(intent, this, requestCode); }

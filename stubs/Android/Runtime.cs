@@ -67,5 +67,10 @@ namespace Android
 		{
 			public const int ThemeTranslucentNoTitleBar = 16973914;
 		}
+
+		public sealed class Id
+		{
+			public const int Content = 16908290;
+		}
 	}
 }
