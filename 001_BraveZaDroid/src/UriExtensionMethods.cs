@@ -16,9 +16,10 @@ namespace BraveZa.Droid
             foreach (string queryString in uri.Query.Trim(new char[] { '?' }).Split(new char[] { '&' }))
             {
                 string[] queryPair = queryString.Split(new char[] { '=' });
-                // A pair with no '=' (or an empty query) has no second element and throws
-                // IndexOutOfRangeException; text after a second '=' is dropped.
-                queryParams[queryPair[0]] = queryPair[1];
+                // A pair with no '=' (or an empty query) has no second element and is skipped;
+                // text after a second '=' is dropped.
+                if (queryPair.Length > 1)
+                    queryParams[queryPair[0]] = queryPair[1];
             }
             return queryParams;
         }
