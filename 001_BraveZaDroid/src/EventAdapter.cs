@@ -185,6 +185,8 @@ namespace BraveZa.Droid
             {
                 if (item.DefaultCategory != null)
                     category.SetText(item.DefaultCategory.DisplayNameFullPath(Category.RootCategoryEvent), TextView.BufferType.Normal);
+                else
+                    category.SetText(string.Empty, TextView.BufferType.Normal);
                 if (item.IsTaggedFree)
                 {
                     isFree.Text = " Free ";
