@@ -286,10 +286,10 @@ namespace BraveZa.Droid
 				SearchActivity.SearchFilter.PostCode = string.Empty;
 				SearchActivity.SearchFilter.Radius = FindViewById<SeekBar> (Resource.Id.Proximity_SeekBar).Progress;
 			} else if (SearchActivity._distanceFilter == DistanceFilter.PostCode) {
-				SearchActivity.SearchFilter.PostCode = FindViewById<EditText> (Resource.Id.Postcode_EditText).Text;
+				SearchActivity.SearchFilter.PostCode = FindViewById<EditText> (Resource.Id.Postcode_EditText).Text.Trim ();
 
-				// Only the outward part of the postcode is kept: text up to the first space,
-				// upper-cased, trimmed and cut to 4 characters. For example "sw1a 1aa" gives
+				// Only the outward part of the postcode is kept: the trimmed text up to the first
+				// space, upper-cased and cut to 4 characters. For example "sw1a 1aa" gives
 				// "SW1A".
 				int i = SearchActivity.SearchFilter.PostCode.IndexOf(' ');
 				if (i != -1)
