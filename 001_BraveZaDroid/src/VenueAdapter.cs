@@ -262,6 +262,8 @@ namespace BraveZa.Droid
 			{
 				if (item.DefaultCategory != null)
 					lblCategory.SetText(item.DefaultCategory.DisplayNameFullPath(Category.RootCategoryEvent), TextView.BufferType.Normal);
+				else
+					lblCategory.SetText(string.Empty, TextView.BufferType.Normal);
 
 				if (item.IsTaggedFree)
 				{
