@@ -56,7 +56,8 @@ CREATE TABLE Venue (
 	IsTaggedFestival2012 INTEGER,
 	IsTaggedLondonCultureDiary INTEGER,
 	IsTaggedFree INTEGER,
-	IsTaggedSupportedByMayor INTEGER
+	IsTaggedSupportedByMayor INTEGER,
+	IsTaggedOlympicVenue INTEGER
 )
 /* GO */
 CREATE TABLE VenueCategory (

@@ -486,8 +486,8 @@ namespace BraveZa.API {
     }    
 
     public bool IsTaggedOlympicVenue {
-      get {return (bool)GetField("IsTaggedSupportedByMayor");}
-      set {SetField("IsTaggedSupportedByMayor",value);}
+      get {return (bool)GetField("IsTaggedOlympicVenue");}
+      set {SetField("IsTaggedOlympicVenue",value);}
     } 
 
     /// <summary>

@@ -143,6 +143,12 @@ namespace BraveZa.Tests
 			Assert.True(kew.IsTaggedSummerLikeNoOther); // outdoors
 			Drain();
 			Assert.Equal("/venue/parks-and-gardens", Venue.ReadSafe(15).DefaultCategory.Path);
+
+			var park = APIWrapper.Instance.ReadVenues(new[] { "19" }, out error).Single();
+			Assert.True(park.IsTaggedOlympicVenue);
+			Assert.False(park.IsTaggedSupportedByMayor);
+			Drain();
+			Assert.True(Venue.ReadSafe(19).IsTaggedOlympicVenue);
 		}
 
 		[Fact]
