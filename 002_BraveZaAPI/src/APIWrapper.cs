@@ -788,6 +788,7 @@ namespace BraveZa.API
 
                 // Category hierarchy
                 XmlNodeList categoryNodes = node.SelectNodes("categories/category");
+                evt.Categories.DeleteAll();
 
                 foreach (XmlNode catNode in categoryNodes)
                 {
@@ -1313,6 +1314,7 @@ namespace BraveZa.API
 
                 // Category hierarchy
                 XmlNodeList categoryNodes = node.SelectNodes("categories/category");
+                venue.Categories.DeleteAll();
 
                 foreach (XmlNode catNode in categoryNodes)
                 {
@@ -1378,6 +1380,7 @@ namespace BraveZa.API
 
                 // Locations with address and co-ordinates
                 XmlNodeList locationNodes = node.SelectNodes("locations/location");
+                venue.Locations.DeleteAll();
 
                 foreach (XmlNode locationNode in locationNodes)
                 {

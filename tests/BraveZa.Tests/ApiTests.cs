@@ -135,6 +135,14 @@ namespace BraveZa.Tests
 			Assert.Equal(51.5089, gallery.Locations[0].Latitude, 4);
 			Assert.Contains("020 7747 2885", gallery.AddressText);
 
+			// Stored ones read again in full, as a favourite is opened after a restart
+			APIWrapper.Instance.ReadFullEventData(stored);
+			APIWrapper.Instance.ReadFullVenueData(gallery);
+			Drain();
+			Assert.Equal(2, Event.ReadSafe(120).Categories.Count);
+			Assert.Equal(1, Venue.ReadSafe(1).Categories.Count);
+			Assert.Equal(1, Venue.ReadSafe(1).Locations.Count);
+
 			var venues = APIWrapper.Instance.SearchVenues(new SearchFilter { Keywords = { }, Limit = 50 }, out error);
 			var kew = venues.Single(v => v.Id == 15);
 			Assert.False(kew.Loaded);
