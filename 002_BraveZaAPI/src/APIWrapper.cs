@@ -312,13 +312,13 @@ namespace BraveZa.API
                 if (!string.IsNullOrEmpty(filter.PostCode))
                 {
                     search.Append("&postcode=");
-                    search.Append(filter.PostCode);
+                    search.Append(Uri.EscapeDataString(filter.PostCode));
                 }
 
                 if (filter.Keywords != null && filter.Keywords.Count > 0)
                 {
                     search.Append("&keywords=");
-                    search.Append(string.Join(",", filter.Keywords));
+                    search.Append(string.Join(",", filter.Keywords.Select(Uri.EscapeDataString)));
                 }
 
                 // "must-see" is sent as its own flag below, not as an editorial tag pair. The two
@@ -963,13 +963,13 @@ namespace BraveZa.API
                 if (!string.IsNullOrEmpty(filter.PostCode))
                 {
                     search.Append("&postcode=");
-                    search.Append(filter.PostCode);
+                    search.Append(Uri.EscapeDataString(filter.PostCode));
                 }
 
                 if (filter.Keywords != null && filter.Keywords.Count > 0)
                 {
                     search.Append("&keywords=");
-                    search.Append(string.Join(",", filter.Keywords));
+                    search.Append(string.Join(",", filter.Keywords.Select(Uri.EscapeDataString)));
                 }
 
                 if (!string.IsNullOrEmpty(filter.EditorialTag) && filter.EditorialTag != "must-see")

@@ -102,6 +102,11 @@ namespace BraveZa.Tests
 			words.Keywords.Add("zzzz");
 			Assert.Equal(new[] { 102 }, Ids(APIWrapper.Instance.SearchEvents(words, out error)));
 
+			var ampersand = new SearchFilter();
+			ampersand.Keywords.Add("Rock & Pop");
+			ampersand.Keywords.Add("Mummies");
+			Assert.Equal(new[] { 102 }, Ids(APIWrapper.Instance.SearchEvents(ampersand, out error)));
+
 			var none = new SearchFilter();
 			none.Keywords.Add("zzzz");
 			Assert.Empty(APIWrapper.Instance.SearchEvents(none, out error));
