@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using BraveZa.API.FileParser;
 using Xunit;
 
@@ -42,6 +43,23 @@ namespace BraveZa.Tests
 			Assert.Equal(true, r["free"].Value);
 			Assert.Equal("two sets", r["note"].Value);
 			Assert.Null(r["missing"]);
+		}
+
+		[Fact]
+		public void DoubleFieldsReadADotOnAnyCulture()
+		{
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				var p = Parser.FromString("51.5089", new[] { new DataField("lat", DataFieldDataType.Double, "EOL") });
+				p.Parse();
+				Assert.Equal(51.5089, p.Records[0]["lat"].Value);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 }

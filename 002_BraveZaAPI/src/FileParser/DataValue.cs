@@ -114,9 +114,8 @@ namespace BraveZa.API.FileParser
 						if (string.IsNullOrEmpty(ValueString))
 							return 0.0;
 						double dec;
-						// Parses with the current culture, unlike the Decimal branch, which uses
-						// the invariant culture.
-						if (!double.TryParse(ValueString, out dec))
+						// Parses with the invariant culture, like the Decimal branch.
+						if (!double.TryParse(ValueString, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out dec))
 						{
 							return 0.0;
 						}
