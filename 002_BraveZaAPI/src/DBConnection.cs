@@ -102,11 +102,10 @@ namespace BraveZa.API
 				var sr = new StreamReader(s);
 				var str = sr.ReadToEnd();
 				s.Close();
-				// Everything from the end marker on is dropped, along with the one character just
-				// before it; a marker at index 0 is ignored.
+				// Everything from the end marker on is dropped; a marker at index 0 is ignored.
 				var endingSectionIndex = str.IndexOf(END_MARKER);
 				if (endingSectionIndex > 0)
-					str = str.Substring(0, endingSectionIndex - 1);
+					str = str.Substring(0, endingSectionIndex);
 
 				var cmds = str.Split(new string[] { SQL_COMMANDS_SEPARATOR }, StringSplitOptions.None);
 
