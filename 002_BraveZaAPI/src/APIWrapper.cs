@@ -154,8 +154,8 @@ namespace BraveZa.API
             areas = new List<Area>();
 
             Context a = (Context)context;
-            Stream areasCsv = a.Assets.Open("areas.csv");
-            StreamReader reader = new StreamReader(areasCsv);
+            using Stream areasCsv = a.Assets.Open("areas.csv");
+            using StreamReader reader = new StreamReader(areasCsv);
 
             // Blank lines, including one after a trailing newline, are dropped. Lines are split on
             // '\n' only, so a '\r' before it stays at the end of the display name.
@@ -374,8 +374,8 @@ namespace BraveZa.API
 
                 URL searchURL = new URL(search.ToString());
                 URLConnection searchConnection = searchURL.OpenConnection();
-                Stream searchStream = searchConnection.InputStream;
-                StreamReader searchReader = new StreamReader(searchStream);
+                using Stream searchStream = searchConnection.InputStream;
+                using StreamReader searchReader = new StreamReader(searchStream);
 
                 string xml = searchReader.ReadToEnd();
                 sw.Stop();
@@ -546,8 +546,8 @@ namespace BraveZa.API
 
                 URL searchURL = new URL(search.ToString());
                 URLConnection searchConnection = searchURL.OpenConnection();
-                Stream searchStream = searchConnection.InputStream;
-                StreamReader searchReader = new StreamReader(searchStream);
+                using Stream searchStream = searchConnection.InputStream;
+                using StreamReader searchReader = new StreamReader(searchStream);
 
                 string xml = searchReader.ReadToEnd();
 
@@ -1012,8 +1012,8 @@ namespace BraveZa.API
 
                 URL searchURL = new URL(search.ToString());
                 URLConnection searchConnection = searchURL.OpenConnection();
-                Stream searchStream = searchConnection.InputStream;
-                StreamReader searchReader = new StreamReader(searchStream);
+                using Stream searchStream = searchConnection.InputStream;
+                using StreamReader searchReader = new StreamReader(searchStream);
 
                 string xml = searchReader.ReadToEnd();
 
@@ -1083,8 +1083,8 @@ namespace BraveZa.API
 
                 URL searchURL = new URL(search.ToString());
                 URLConnection searchConnection = searchURL.OpenConnection();
-                Stream searchStream = searchConnection.InputStream;
-                StreamReader searchReader = new StreamReader(searchStream);
+                using Stream searchStream = searchConnection.InputStream;
+                using StreamReader searchReader = new StreamReader(searchStream);
 
                 string xml = searchReader.ReadToEnd();
 
@@ -1150,8 +1150,8 @@ namespace BraveZa.API
 
                 URL searchURL = new URL(search.ToString());
                 URLConnection searchConnection = searchURL.OpenConnection();
-                Stream searchStream = searchConnection.InputStream;
-                StreamReader searchReader = new StreamReader(searchStream);
+                using Stream searchStream = searchConnection.InputStream;
+                using StreamReader searchReader = new StreamReader(searchStream);
 
                 string xml = searchReader.ReadToEnd();
 
