@@ -154,8 +154,8 @@ namespace BraveZa.API
             areas = new List<Area>();
 
             Context a = (Context)context;
-            Stream areasCsv = a.Assets.Open("areas.csv");
-            StreamReader reader = new StreamReader(areasCsv);
+            using Stream areasCsv = a.Assets.Open("areas.csv");
+            using StreamReader reader = new StreamReader(areasCsv);
 
             // Blank lines, including one after a trailing newline, are dropped. Lines are split on
             // '\n' only, so a '\r' before it stays at the end of the display name.
@@ -312,13 +312,13 @@ namespace BraveZa.API
                 if (!string.IsNullOrEmpty(filter.PostCode))
                 {
                     search.Append("&postcode=");
-                    search.Append(filter.PostCode);
+                    search.Append(Uri.EscapeDataString(filter.PostCode));
                 }
 
                 if (filter.Keywords != null && filter.Keywords.Count > 0)
                 {
                     search.Append("&keywords=");
-                    search.Append(string.Join(",", filter.Keywords));
+                    search.Append(string.Join(",", filter.Keywords.Select(Uri.EscapeDataString)));
                 }
 
                 // "must-see" is sent as its own flag below, not as an editorial tag pair. The two
@@ -374,8 +374,8 @@ namespace BraveZa.API
 
                 URL searchURL = new URL(search.ToString());
                 URLConnection searchConnection = searchURL.OpenConnection();
-                Stream searchStream = searchConnection.InputStream;
-                StreamReader searchReader = new StreamReader(searchStream);
+                using Stream searchStream = searchConnection.InputStream;
+                using StreamReader searchReader = new StreamReader(searchStream);
 
                 string xml = searchReader.ReadToEnd();
                 sw.Stop();
@@ -546,8 +546,8 @@ namespace BraveZa.API
 
                 URL searchURL = new URL(search.ToString());
                 URLConnection searchConnection = searchURL.OpenConnection();
-                Stream searchStream = searchConnection.InputStream;
-                StreamReader searchReader = new StreamReader(searchStream);
+                using Stream searchStream = searchConnection.InputStream;
+                using StreamReader searchReader = new StreamReader(searchStream);
 
                 string xml = searchReader.ReadToEnd();
 
@@ -788,6 +788,7 @@ namespace BraveZa.API
 
                 // Category hierarchy
                 XmlNodeList categoryNodes = node.SelectNodes("categories/category");
+                evt.Categories.DeleteAll();
 
                 foreach (XmlNode catNode in categoryNodes)
                 {
@@ -962,13 +963,13 @@ namespace BraveZa.API
                 if (!string.IsNullOrEmpty(filter.PostCode))
                 {
                     search.Append("&postcode=");
-                    search.Append(filter.PostCode);
+                    search.Append(Uri.EscapeDataString(filter.PostCode));
                 }
 
                 if (filter.Keywords != null && filter.Keywords.Count > 0)
                 {
                     search.Append("&keywords=");
-                    search.Append(string.Join(",", filter.Keywords));
+                    search.Append(string.Join(",", filter.Keywords.Select(Uri.EscapeDataString)));
                 }
 
                 if (!string.IsNullOrEmpty(filter.EditorialTag) && filter.EditorialTag != "must-see")
@@ -1011,8 +1012,8 @@ namespace BraveZa.API
 
                 URL searchURL = new URL(search.ToString());
                 URLConnection searchConnection = searchURL.OpenConnection();
-                Stream searchStream = searchConnection.InputStream;
-                StreamReader searchReader = new StreamReader(searchStream);
+                using Stream searchStream = searchConnection.InputStream;
+                using StreamReader searchReader = new StreamReader(searchStream);
 
                 string xml = searchReader.ReadToEnd();
 
@@ -1082,8 +1083,8 @@ namespace BraveZa.API
 
                 URL searchURL = new URL(search.ToString());
                 URLConnection searchConnection = searchURL.OpenConnection();
-                Stream searchStream = searchConnection.InputStream;
-                StreamReader searchReader = new StreamReader(searchStream);
+                using Stream searchStream = searchConnection.InputStream;
+                using StreamReader searchReader = new StreamReader(searchStream);
 
                 string xml = searchReader.ReadToEnd();
 
@@ -1149,8 +1150,8 @@ namespace BraveZa.API
 
                 URL searchURL = new URL(search.ToString());
                 URLConnection searchConnection = searchURL.OpenConnection();
-                Stream searchStream = searchConnection.InputStream;
-                StreamReader searchReader = new StreamReader(searchStream);
+                using Stream searchStream = searchConnection.InputStream;
+                using StreamReader searchReader = new StreamReader(searchStream);
 
                 string xml = searchReader.ReadToEnd();
 
@@ -1313,6 +1314,7 @@ namespace BraveZa.API
 
                 // Category hierarchy
                 XmlNodeList categoryNodes = node.SelectNodes("categories/category");
+                venue.Categories.DeleteAll();
 
                 foreach (XmlNode catNode in categoryNodes)
                 {
@@ -1378,6 +1380,7 @@ namespace BraveZa.API
 
                 // Locations with address and co-ordinates
                 XmlNodeList locationNodes = node.SelectNodes("locations/location");
+                venue.Locations.DeleteAll();
 
                 foreach (XmlNode locationNode in locationNodes)
                 {

@@ -102,6 +102,11 @@ namespace BraveZa.Tests
 			words.Keywords.Add("zzzz");
 			Assert.Equal(new[] { 102 }, Ids(APIWrapper.Instance.SearchEvents(words, out error)));
 
+			var ampersand = new SearchFilter();
+			ampersand.Keywords.Add("Rock & Pop");
+			ampersand.Keywords.Add("Mummies");
+			Assert.Equal(new[] { 102 }, Ids(APIWrapper.Instance.SearchEvents(ampersand, out error)));
+
 			var none = new SearchFilter();
 			none.Keywords.Add("zzzz");
 			Assert.Empty(APIWrapper.Instance.SearchEvents(none, out error));
@@ -135,6 +140,14 @@ namespace BraveZa.Tests
 			Assert.Equal(51.5089, gallery.Locations[0].Latitude, 4);
 			Assert.Contains("020 7747 2885", gallery.AddressText);
 
+			// Stored ones read again in full, as a favourite is opened after a restart
+			APIWrapper.Instance.ReadFullEventData(stored);
+			APIWrapper.Instance.ReadFullVenueData(gallery);
+			Drain();
+			Assert.Equal(2, Event.ReadSafe(120).Categories.Count);
+			Assert.Equal(1, Venue.ReadSafe(1).Categories.Count);
+			Assert.Equal(1, Venue.ReadSafe(1).Locations.Count);
+
 			var venues = APIWrapper.Instance.SearchVenues(new SearchFilter { Keywords = { }, Limit = 50 }, out error);
 			var kew = venues.Single(v => v.Id == 15);
 			Assert.False(kew.Loaded);
@@ -143,6 +156,12 @@ namespace BraveZa.Tests
 			Assert.True(kew.IsTaggedSummerLikeNoOther); // outdoors
 			Drain();
 			Assert.Equal("/venue/parks-and-gardens", Venue.ReadSafe(15).DefaultCategory.Path);
+
+			var park = APIWrapper.Instance.ReadVenues(new[] { "19" }, out error).Single();
+			Assert.True(park.IsTaggedOlympicVenue);
+			Assert.False(park.IsTaggedSupportedByMayor);
+			Drain();
+			Assert.True(Venue.ReadSafe(19).IsTaggedOlympicVenue);
 		}
 
 		[Fact]
