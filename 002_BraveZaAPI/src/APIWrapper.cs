@@ -1227,7 +1227,6 @@ namespace BraveZa.API
                             else if (lastModifiedDate > venue.Modified)
                             {
                                 // The venue has been modified since we last downloaded it, so re-parse it
-                                venue.Locations.DeleteAll();
                                 venue.Modified = lastModifiedDate;
                                 ParseVenue(venue, venueNode, fullData, imageType);
                             }
