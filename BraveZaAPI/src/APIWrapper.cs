@@ -153,8 +153,8 @@ namespace BraveZa.API
 
             areas = new List<Area>();
 
-            Context a = (Context)context;
-            using Stream areasCsv = a.Assets.Open("areas.csv");
+            Context androidContext = (Context)context;
+            using Stream areasCsv = androidContext.Assets.Open("areas.csv");
             using StreamReader reader = new StreamReader(areasCsv);
 
             // Blank lines, including one after a trailing newline, are dropped. Lines are split on

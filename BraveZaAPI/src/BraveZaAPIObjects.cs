@@ -355,8 +355,8 @@ namespace BraveZa.API {
         // locations must not be null here, unlike venues in GetRectangleFromVenues.
         foreach (var loc in locations)
         {
-            double lon = loc.Latitude;
-            double lat = loc.Longitude;
+            double lat = loc.Latitude;
+            double lon = loc.Longitude;
   
             // A location at exactly 0,0 is treated as having no coordinates and adds nothing to
             // the bounds.
@@ -365,7 +365,7 @@ namespace BraveZa.API {
             // Each location becomes a square of side 2 × itemMargin centred on its point. With
             // margin 0.01, a point at 51.5 gives 51.49 to 51.51 on that axis. If itemMargin is 0
             // or less, RectangleF.IsEmpty is true for every square, so the result stays Empty.
-            var temp = new System.Drawing.RectangleF((float)lon - (float)itemMargin, (float)lat - (float)itemMargin, 2*(float)itemMargin, 2*(float)itemMargin);
+            var temp = new System.Drawing.RectangleF((float)lat - (float)itemMargin, (float)lon - (float)itemMargin, 2*(float)itemMargin, 2*(float)itemMargin);
             // RectangleF.Empty marks "nothing yet". A union with it would stretch the bounds to
             // the origin, so the first square replaces it instead.
             if (rectangle.IsEmpty)
@@ -512,8 +512,8 @@ namespace BraveZa.API {
     public Category DefaultCategory {
       get {
         // The first category flagged IsDefault wins. With none flagged, the property is null.
-        VenueCategory vc = Categories.FirstOrDefault(delegate(VenueCategory ec2){
-          return ec2.IsDefault;
+        VenueCategory vc = Categories.FirstOrDefault(delegate(VenueCategory vc2){
+          return vc2.IsDefault;
         });
         if(vc == null) return null;
         return Category.FromPath(vc.CategoryPath, Category.RootCategoryVenue);

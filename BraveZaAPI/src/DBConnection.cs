@@ -36,7 +36,7 @@ namespace BraveZa.API
 					CSConfig.SetDB(dbPath, SqliteOption.Create, delegate { RunUpdate(context, 1);});
 					currentDBVer = 1;
 
-					Setting s = new Setting() { Name = "DBVersion" };
+					Setting s = new Setting() { Name = Setting.DBVersionKey };
 					s.Value = currentDBVer.ToString();
 					s.Save();
 				}

@@ -113,13 +113,13 @@ namespace BraveZa.API.FileParser
 					{
 						if (string.IsNullOrEmpty(ValueString))
 							return 0.0;
-						double dec;
+						double doubleValue;
 						// Parses with the invariant culture, like the Decimal branch.
-						if (!double.TryParse(ValueString, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out dec))
+						if (!double.TryParse(ValueString, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out doubleValue))
 						{
 							return 0.0;
 						}
-						return dec;
+						return doubleValue;
 					}
 					catch (Exception ex)
 					{ Console.WriteLine(ex.ToString()); }

@@ -74,8 +74,7 @@ namespace BraveZa.API.FileParser
 		/// <param name="fileContent">Content to parse</param>
 		public static Parser FromString(string fileContent, IList<DataField> fields)
 		{
-			Parser p = new Parser(fields, fileContent);
-			return p;
+			return new Parser(fields, fileContent);
 		}
 
 		/// <summary>
