@@ -33,7 +33,7 @@ namespace BraveZa.Droid
 			base.OnCreate(bundle);
 
 			//Set the static Current Context.
-			APIWrapper.Instance.CurrentContext = this as Activity;
+			APIWrapper.Instance.CurrentContext = this;
 
 			// Create your application here
 			Window.RequestFeature(WindowFeatures.NoTitle); 
@@ -57,8 +57,8 @@ namespace BraveZa.Droid
 				SearchActivity.SearchFilter = currentFilter;
 				
 				Intent intent = new Intent(this, typeof(SearchActivity));
-				// 12345 is the request code that OnActivityResult checks.
-				StartActivityForResult(intent, 12345);
+				// OnActivityResult checks the same request code.
+				StartActivityForResult(intent, (int)SearchActivity.RequestCodes.SearchFilters);
 				OverridePendingTransition(0, 0);
 			};
 		}	
@@ -67,7 +67,7 @@ namespace BraveZa.Droid
 		{
 			// Only a successful search changes the filter; a cancel leaves the current one
 			// unchanged.
-			if (requestCode == 12345 && resultCode == Result.Ok)
+			if (requestCode == (int)SearchActivity.RequestCodes.SearchFilters && resultCode == Result.Ok)
 			{
 				// With a parent, the selection is a subcategory and both names are set. Otherwise
 				// SubCategoryDisplayName keeps its earlier value.

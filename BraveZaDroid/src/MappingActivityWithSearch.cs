@@ -386,7 +386,7 @@ namespace BraveZa.Droid
                 GeoPoint mapPoint = new GeoPoint((int)((locationRect.X + locationRect.Width / 2f) * 1E6), (int)((locationRect.Y + locationRect.Height / 2f) * 1E6));
                 // Spans are 0.7 of the rectangle size; a 0.02 degree wide rectangle gives a
                 // latitude span of 14000 microdegrees.
-                this.SetMapCenterAndSpan(mapPoint, (int)((double)locationRect.Width * 1E6 * 0.7), (int)((double)locationRect.Height * 1E6 * 0.7));
+                this.SetMapCenterAndSpan(mapPoint, (int)(locationRect.Width * 1E6 * 0.7), (int)(locationRect.Height * 1E6 * 0.7));
             }
         }
 

@@ -20,8 +20,7 @@ namespace BraveZa.Droid
         public Screenshot(Activity activity)
         {
             // The root of the activity's content view is its whole window.
-            var rootView = activity.FindViewById(Android.Resource.Id.Content).RootView;
-            this.rootView = rootView;
+            rootView = activity.FindViewById(Android.Resource.Id.Content).RootView;
         }
 
         public Screenshot(Activity activity, int id)

@@ -19,7 +19,7 @@ namespace BraveZa.Droid
 			base.OnCreate(bundle);
 
 			//Set the static Current Context.
-			APIWrapper.Instance.CurrentContext = this as Activity;
+			APIWrapper.Instance.CurrentContext = this;
 
 			// Create your application here
 			
