@@ -47,9 +47,6 @@ namespace BraveZa.Droid
 
         protected override void OnCreate (Bundle bundle)
         {
-            // Set in the UI continuation when the event carries one of the tags below; it is not
-            // read afterwards in this method.
-            bool showSponsor = true;
             // Passed as out to ReadEventVenues from the background task; the continuation shows it.
             String apiError = null;
             
@@ -108,8 +105,8 @@ namespace BraveZa.Droid
                     // Categories are assumed non-null here, unlike Venues, which is checked above.
                     CreateRelatedCategoriesLabels(_Event.Categories.Select(ec => ec.CategoryPath), Category.RootCategoryEvent);
 
-					Button b = (Button)FindViewById (Resource.Id.btnMoreInfo);
-					b.Click += (object ssender, EventArgs ee) => {
+					Button btnMoreInfo = (Button)FindViewById (Resource.Id.btnMoreInfo);
+					btnMoreInfo.Click += (object sender, EventArgs e) => {
 						// Events with this tag always open the fixed partner page rather than the
 						// event's own URL.
 						if (_Event.IsTaggedSummerLikeNoOther)
@@ -140,19 +137,14 @@ namespace BraveZa.Droid
 
 					imgMain.SetScaleType (ImageView.ScaleType.FitXy);
 
-					// tagged events don't show the sponsors
-					if (_Event.IsTaggedFestival2012 || _Event.IsTaggedSummerLikeNoOther || _Event.IsTaggedSupportedByMayor || _Event.IsTaggedLondonCultureDiary) {
-						showSponsor = false;
-					}
-
 					string desc = _Event.DescriptionBasedOnTags;
 					TextView txtMainDesc = (TextView)FindViewById (Resource.Id.txtMainDesc);
 					txtMainDesc.Text = desc;
 
 					if (!string.IsNullOrEmpty (desc)) {
-						((TextView)FindViewById (Resource.Id.txtMainDesc)).Visibility = ViewStates.Visible;
+						txtMainDesc.Visibility = ViewStates.Visible;
 					} else {
-						((TextView)FindViewById (Resource.Id.txtMainDesc)).Visibility = ViewStates.Gone;
+						txtMainDesc.Visibility = ViewStates.Gone;
 					}
 
 					ActionMenuImageButton btnMap = (ActionMenuImageButton)FindViewById (Resource.Id.btnMenuMap);
@@ -169,9 +161,9 @@ namespace BraveZa.Droid
 						// Directions go to the first venue's first location only; with no venue or
 						// no location the tap does nothing.
 						if (_Event.Venues != null && _Event.Venues.Count > 0) {
-							Venue ev = _Event.Venues [0];
+							Venue venue = _Event.Venues [0];
 
-							if (ev.Locations == null || ev.Locations.Count == 0) {
+							if (venue.Locations == null || venue.Locations.Count == 0) {
 								return;
 							}
 
@@ -264,12 +256,12 @@ namespace BraveZa.Droid
 						setting.Save ();
 					};
 
-					ActionMenuImageButton btnShare3 =  (ActionMenuImageButton)FindViewById (Resource.Id.btnMenuMore);
+					ActionMenuImageButton btnShare =  (ActionMenuImageButton)FindViewById (Resource.Id.btnMenuMore);
 
 					// The context menu is shown on a plain click here, not only on long press.
-					RegisterForContextMenu (btnShare3);
-					btnShare3.Click += (sender, e) => {
-						btnShare3.ShowContextMenu ();
+					RegisterForContextMenu (btnShare);
+					btnShare.Click += (sender, e) => {
+						btnShare.ShowContextMenu ();
 					};
 					
 					// hide the buttons if we don't have the right info
@@ -281,8 +273,8 @@ namespace BraveZa.Droid
 							// and directions are disabled.
 							if (ven.Name == "Various venues" || ven.Name == "Multiple venues" || ven.Name == "Various locations" || ven.Name == "Multiple locations")
 							{
-								((ActionMenuImageButton)FindViewById(Resource.Id.btnMenuMap)).Enabled = false;
-								((ActionMenuImageButton)FindViewById(Resource.Id.btnMenuDirections)).Enabled = false;
+								btnMap.Enabled = false;
+								btnDirections.Enabled = false;
 								break;
 							}
 						}
@@ -290,7 +282,7 @@ namespace BraveZa.Droid
 
                     bannerView = FindViewById<AdView>(Resource.Id.adMobBannerEventDetail);
                     if (bannerView != null) {
-                        // Same tag set as the sponsor rule above: tagged events show no banner ad.
+                        // Events with any of these tags show no banner ad.
                         if (_Event.IsTaggedFestival2012 || _Event.IsTaggedSummerLikeNoOther || _Event.IsTaggedSupportedByMayor || _Event.IsTaggedLondonCultureDiary) {
                             bannerView.Visibility = ViewStates.Gone;
                         } else {
@@ -368,13 +360,13 @@ namespace BraveZa.Droid
             _locMgr.RemoveUpdates (this);
 
             if (_Event.Venues != null && _Event.Venues.Count > 0) {
-				Venue ev = _Event.Venues [0];
+				Venue venue = _Event.Venues [0];
 
-				if (ev.Locations == null || ev.Locations.Count == 0) {
+				if (venue.Locations == null || venue.Locations.Count == 0) {
 					return;
 				}
 
-                VenueLocation vl = ev.Locations [0];
+                VenueLocation vl = venue.Locations [0];
 	
 	            // Invariant culture keeps '.' as the decimal separator; a comma locale would
 	            // corrupt the lat,lng pair in the URL.

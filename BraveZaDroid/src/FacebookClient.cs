@@ -134,7 +134,7 @@ namespace BraveZa.Droid
 
 		}
 
-		public static void MessageSend(FacebookPostResponse success)
+		public static void MessageSend(FacebookPostResponse response)
 		{
 			// Invokes the stored callback with true whatever the response holds; throws if no
 			// callback was stored.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using Android.Content;
-using Android.Graphics.Drawables;
 using Android.OS;
 using BraveZa.API;
 using Android.GoogleMaps;
@@ -160,8 +159,7 @@ namespace BraveZa.Droid
 			
 			protected override Java.Lang.Object CreateItem (int i)
 			{
-				PinItemOverlay pinItem = Items[i];
-				return pinItem;
+				return Items[i];
 			}
 		
 			/// <summary>
@@ -212,14 +210,14 @@ namespace BraveZa.Droid
 				LinearLayout pnlDetail = popup.FindViewById<LinearLayout>(Resource.Id.pnlDetail);
 				LinearLayout btnCloseMap = popup.FindViewById<LinearLayout>(Resource.Id.btnCloseMap);
 				
-				btnCloseMap.Click += (object sender1, EventArgs e) => 
+				btnCloseMap.Click += (object sender, EventArgs e) => 
 				{
 					popup.Dismiss();
 				};
 				
 				// An event takes precedence over a venue when a pin somehow carries both, matching
 				// the text branch below.
-				pnlDetail.Click += (object sender2, EventArgs e) => 
+				pnlDetail.Click += (object sender, EventArgs e) => 
 				{
 					if (pinItem.Event != null)
 					{
@@ -288,7 +286,7 @@ namespace BraveZa.Droid
 
 		protected PinItemizedOverlay pinOverlays;
 		
-		protected PinItemizedOverlay pinOverlaysC;
+		protected PinItemizedOverlay currentLocationOverlay;
 
 		protected List<string> locations = new List<string>();
 		protected Category RootCategory = Category.RootCategoryEvent; // or Category.RootCategoryVenue;
@@ -591,32 +589,29 @@ namespace BraveZa.Droid
 				}
 				}).ContinueWith(task => {
 					RunOnUiThread(() => {
-						var _currentLat = currentLat;
-						var _currentLong = currentLong;
-						
-						string locKey = string.Format("{0}-{1}", _currentLat, _currentLong);
+						string locKey = string.Format("{0}-{1}", currentLat, currentLong);
 						// The position key is added to the same list used to skip duplicate pins,
 						// so a venue at exactly this spot gets no pin.
 						locations.Add(locKey);
-						GeoPoint location = new GeoPoint((int)(_currentLat * 1E6), (int)(_currentLong * 1E6));
+						GeoPoint location = new GeoPoint((int)(currentLat * 1E6), (int)(currentLong * 1E6));
 						
 						//This is the overlay for my location!
-						if (pinOverlaysC == null)
+						if (currentLocationOverlay == null)
 						{
-							pinOverlaysC = new PinItemizedOverlay(this, this.Resources.GetDrawable(Resource.Drawable.currentLocation));
-							pinOverlaysC.mapView = mapView;
+							currentLocationOverlay = new PinItemizedOverlay(this, this.Resources.GetDrawable(Resource.Drawable.currentLocation));
+							currentLocationOverlay.mapView = mapView;
 						}
 						
-						pinOverlaysC.Items.Clear();
+						currentLocationOverlay.Items.Clear();
 							
-						pinOverlaysC.Items.Add(new PinItemOverlay(location, string.Empty, string.Empty));  //add
+						currentLocationOverlay.Items.Add(new PinItemOverlay(location, string.Empty, string.Empty));  //add
 						// Only one current-location overlay is kept; its single item is replaced
 						// on each call.
-						if (!mapView.Overlays.Contains(pinOverlaysC))
+						if (!mapView.Overlays.Contains(currentLocationOverlay))
 						{
-							mapView.Overlays.Add(pinOverlaysC);
+							mapView.Overlays.Add(currentLocationOverlay);
 						}
-						pinOverlaysC.PopulateAll();
+						currentLocationOverlay.PopulateAll();
 					
 						mapView.Invalidate();
 						
@@ -721,7 +716,7 @@ namespace BraveZa.Droid
 		/// </summary>
 		protected PinItemOverlay SetMapLocation(VenueLocation location, Venue venue, Event ownerEvent)
 		{
-			PinItemOverlay point = null;
+			PinItemOverlay pin = null;
 			
 			try
 			{
@@ -747,26 +742,26 @@ namespace BraveZa.Droid
 				}
 				locations.Add(locKey);	
 
-				GeoPoint p = new GeoPoint((int)(latitude * 1E6), (int)(longitude * 1E6));
+				GeoPoint point = new GeoPoint((int)(latitude * 1E6), (int)(longitude * 1E6));
 				
 				if (ownerEvent != null)
 				{
-					point = new PinItemOverlay(p, ownerEvent.Name, ownerEvent.ShortDescription);
-					point.Event = ownerEvent;
+					pin = new PinItemOverlay(point, ownerEvent.Name, ownerEvent.ShortDescription);
+					pin.Event = ownerEvent;
 				}
 				else
 				{
-					point = new PinItemOverlay(p, venue.Name, venue.ShortDescription);
-					point.Venue = venue;
+					pin = new PinItemOverlay(point, venue.Name, venue.ShortDescription);
+					pin.Venue = venue;
 				}					
 			}
 			catch (Exception ex)
 			{
 				System.Console.WriteLine(ex.ToString());
-				point = null;
+				pin = null;
 			}
 			
-			return point;
+			return pin;
 		}
 		
 		/// <summary>

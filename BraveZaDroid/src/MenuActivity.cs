@@ -54,7 +54,7 @@ namespace BraveZa.Droid
                     // Only whether the key exists matters; the stored value is never read.
                     if (prefs.Contains ("firstRun"))
                     {
-                        LeaveReviewOnMarketPlace();
+                        ShowEventList();
                     }
                     else
                     {
@@ -75,7 +75,7 @@ namespace BraveZa.Droid
             StartingFromMenuButton = false;
         }
 
-        private void LeaveReviewOnMarketPlace()
+        private void ShowEventList()
         {
             StartActivity (new Intent (this, typeof(EventListActivity)));
         }

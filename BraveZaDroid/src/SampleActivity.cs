@@ -29,8 +29,8 @@ namespace BraveZa.Droid
             base.OnCreate(bundle);
             SetContentView (Resource.Layout.Sample);
 
-            View view1 = FindViewById (Resource.Id.sample_button);
-            view1.Click += (o, h) => 
+            View sampleButton = FindViewById (Resource.Id.sample_button);
+            sampleButton.Click += (sender, e) => 
             {
                 // 40dp changed to pixels, so the visible strip is the same physical size at any
                 // screen density.

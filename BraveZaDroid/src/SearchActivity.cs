@@ -64,7 +64,7 @@ namespace BraveZa.Droid
 
 			// TOPBAR MENU BUTTON
 			View menuButton = FindViewById (Resource.Id.topbar_menu_button);
-			menuButton.Click += (e, h) => {
+			menuButton.Click += (sender, e) => {
 				ShowMenu ();
 			};
 
@@ -207,8 +207,8 @@ namespace BraveZa.Droid
 
 
 			// SEARCH BUTTON
-			ImageView searchNearMeButton = FindViewById<ImageView>(Resource.Id.busy_search_button);
-			searchNearMeButton.Click += HandleSearchClick;
+			ImageView searchButton = FindViewById<ImageView>(Resource.Id.busy_search_button);
+			searchButton.Click += HandleSearchClick;
 
 
 			// WIRE UP PICKERS CHANGED EVENTS

@@ -51,9 +51,9 @@ namespace BraveZa.Droid
 		/// </summary>
 		protected override void OnMeasure(int widthMeasureSpec, int heightMeasureSpec)
 		{
-			int height = View.MeasureSpec.GetSize(widthMeasureSpec);
+			int width = View.MeasureSpec.GetSize(widthMeasureSpec);
 			base.OnMeasure(widthMeasureSpec,
-				View.MeasureSpec.MakeMeasureSpec((int)(height * 0.9f), MeasureSpecMode.Exactly));
+				View.MeasureSpec.MakeMeasureSpec((int)(width * 0.9f), MeasureSpecMode.Exactly));
 		}
 	}
 

@@ -52,7 +52,7 @@ namespace BraveZa.Droid
 			SetContentView(Resource.Layout.VenueDetail);
 
 			var headerButton = FindViewById(Resource.Id.button_menu);
-			headerButton.Click += (e, h) => ShowMenu();
+			headerButton.Click += (sender, e) => ShowMenu();
 
 			// load all data here
 			Task.Factory.StartNew(() => APIWrapper.Instance.ReadFullVenueData(_Venue, ImageType.wide_thumbnail_image)).ContinueWith((task) =>
@@ -64,9 +64,9 @@ namespace BraveZa.Droid
 					((BackgroundedTextView)FindViewById(Resource.Id.labelHeader)).Text = _Venue.Name;
 					((TextView)FindViewById(Resource.Id.venueDetailAddressText)).Text = _Venue.AddressText;
 
-					CreateRelatedCategoriesLabels(_Venue.Categories.Select(ec => ec.CategoryPath), Category.RootCategoryEvent);
+					CreateRelatedCategoriesLabels(_Venue.Categories.Select(vc => vc.CategoryPath), Category.RootCategoryEvent);
 
-					FindViewById<Button>(Resource.Id.venueDetailWebsiteButton).Click += (e, h) =>
+					FindViewById<Button>(Resource.Id.venueDetailWebsiteButton).Click += (sender, e) =>
 					{
 						WebViewActivity.URL = _Venue.Url;
 						StartActivity(new Intent(this, typeof(WebViewActivity)));
@@ -89,14 +89,14 @@ namespace BraveZa.Droid
 
 					icon.SetScaleType(ImageView.ScaleType.FitXy);
 
-					FindViewById(Resource.Id.ActionMenuMap).Click += (e, h) =>
+					FindViewById(Resource.Id.ActionMenuMap).Click += (sender, e) =>
 					{
 						MappingActivity.Venue = _Venue;
 						StartActivity(new Android.Content.Intent(this, typeof(MappingActivity)));
 						OverridePendingTransition(0, 0);
 					};
 
-					FindViewById(Resource.Id.ActionMenuRoute).Click += (e, h) =>
+					FindViewById(Resource.Id.ActionMenuRoute).Click += (sender, e) =>
 					{
 						// Without a venue location there is nothing to route to, so no location
 						// request is made.
@@ -163,7 +163,7 @@ namespace BraveZa.Droid
 							if (joinedFavIds.Length > 0)
 								joinedFavIds += ",";
 
-							joinedFavIds += favId.ToString();
+							joinedFavIds += favId;
 						}
 
 						if (setting == null)
@@ -176,12 +176,12 @@ namespace BraveZa.Droid
 						setting.Save();
 					};
 
-					ActionMenuImageButton button = (ActionMenuImageButton)FindViewById(Resource.Id.ActionMenuShare);
-					RegisterForContextMenu(button);
+					ActionMenuImageButton shareButton = (ActionMenuImageButton)FindViewById(Resource.Id.ActionMenuShare);
+					RegisterForContextMenu(shareButton);
 
-					button.Click += (e, h) =>
+					shareButton.Click += (sender, e) =>
 					{
-						button.ShowContextMenu();
+						shareButton.ShowContextMenu();
 					};
 
 					// Look up the AdView as a resource and load a request.

@@ -34,7 +34,7 @@ namespace BraveZa.Droid
 			SetContentView(Resource.Layout.WebView);
 			
 			var headerButton = FindViewById(Resource.Id.button_menu);
-			headerButton.Click += (e, h) => ShowMenu();
+			headerButton.Click += (sender, e) => ShowMenu();
 
 			WebView webView = (WebView)FindViewById(Resource.Id.web_view);
 			webView.Settings.JavaScriptEnabled = true;
@@ -79,14 +79,14 @@ namespace BraveZa.Droid
 		
 		private class SimpleWebViewClient : WebViewClient
 		{
-			INavigateHandler _parent;
+			INavigateHandler _navigateHandler;
 			List<string> _recentUrls;
 			bool _firstPage = true;
 
-			public SimpleWebViewClient(INavigateHandler parent)
+			public SimpleWebViewClient(INavigateHandler navigateHandler)
 				: base()
 			{
-				this._parent = parent;
+				this._navigateHandler = navigateHandler;
 				_recentUrls = new List<string>();
 			}
 
@@ -94,7 +94,7 @@ namespace BraveZa.Droid
 			{
 				// Navigation the handler rejects is stopped and the view hidden, so the blocked
 				// page is not shown.
-				if (_parent != null && !_parent.AllowNavigate(url))
+				if (_navigateHandler != null && !_navigateHandler.AllowNavigate(url))
 				{
 					view.Visibility = ViewStates.Invisible;
 					view.StopLoading();
