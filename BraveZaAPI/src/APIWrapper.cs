@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -365,9 +364,6 @@ namespace BraveZa.API
                     }
                 }
 
-                Stopwatch sw = new Stopwatch();
-                sw.Start();
-
                 // The credentials are masked in the log so the signature never appears in console
                 // output.
                 Console.WriteLine("Load events: " + search.ToString().Replace(signature, "[credentials]"));
@@ -378,7 +374,6 @@ namespace BraveZa.API
                 using StreamReader searchReader = new StreamReader(searchStream);
 
                 string xml = searchReader.ReadToEnd();
-                sw.Stop();
 
                 // Search results are parsed without full data, so they are not saved locally.
                 return ParseEvents(xml, false, filter.ImageType, out error);
@@ -400,9 +395,6 @@ namespace BraveZa.API
                 return;
             }
 
-            Stopwatch sw2 = new Stopwatch();
-            sw2.Start();
-
             // Full data is read first so that VenueIds is filled. Venues are fetched only when the
             // event has none yet.
             ReadFullEventData(evt, ImageType.wide_thumbnail_image);
@@ -412,8 +404,6 @@ namespace BraveZa.API
                 evt.Venues = ReadVenues(evt.VenueIds, ImageType.wide_thumbnail_image, out error);
                 evt.FireDataUpdated();
             }
-
-            sw2.Stop();
         }
 
         public void ReadEventVenues(System.Collections.Generic.IEnumerable<Event> events, out string error)
@@ -424,9 +414,6 @@ namespace BraveZa.API
             {
                 return;
             }
-
-            Stopwatch sw = new Stopwatch();
-            sw.Start();
 
             try
             {
@@ -481,8 +468,6 @@ namespace BraveZa.API
             {
                 error = venueErrorText; // in this case we are concerned with venues
             }
-            sw.Stop();
-
         }
 
         public void ReadFullEventData(Event evt)
@@ -541,9 +526,6 @@ namespace BraveZa.API
                 // When every event is already loaded, no request is made.
                 if (eventsById.Count == 0) return;
 
-                Stopwatch sw = new Stopwatch();
-                sw.Start();
-
                 URL searchURL = new URL(search.ToString());
                 URLConnection searchConnection = searchURL.OpenConnection();
                 using Stream searchStream = searchConnection.InputStream;
@@ -578,8 +560,6 @@ namespace BraveZa.API
                         Console.WriteLine(e.ToString());
                     }
                 }
-
-                sw.Stop();
             }
             catch (Exception e)
             {
@@ -593,9 +573,6 @@ namespace BraveZa.API
 
             try
             {
-                Stopwatch sw = new Stopwatch();
-                sw.Start();
-
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null; // Prevent external entities attack (OWASP WSF3)
                 doc.LoadXml(xmlResponse);
@@ -687,8 +664,6 @@ namespace BraveZa.API
                     }
                 }
 
-                sw.Stop();
-                sw.Reset();
                 return result;
             }
             catch (Exception e)
@@ -706,9 +681,6 @@ namespace BraveZa.API
 
         private void ParseEvent(Event evt, XmlNode node, bool fullData, ImageType imageType)
         {
-            Stopwatch sw = new Stopwatch();
-            sw.Start();
-
             // The source and url attributes and the name element must be present. If any is
             // missing, this throws and the caller's per-node catch drops the event.
             evt.Source = node.Attributes["source"].Value;
@@ -880,8 +852,6 @@ namespace BraveZa.API
             // Loaded follows fullData. A later partial parse of the same object sets it back to
             // false, and ReadFullEventData will then fetch it again.
             evt.Loaded = fullData;
-
-            sw.Stop();
         }
 
         #endregion
@@ -1131,9 +1101,6 @@ namespace BraveZa.API
         {
             error = null;
 
-            Stopwatch sw2 = new Stopwatch();
-            sw2.Start();
-
             try
             {
                 // An empty or null id list returns an empty list with error null, and makes no
@@ -1156,11 +1123,7 @@ namespace BraveZa.API
                 string xml = searchReader.ReadToEnd();
 
                 // Full data is parsed here, so venues read by id are saved locally.
-                List<Venue> venueList = ParseVenues(xml, true, imageType, out error);
-
-                sw2.Stop();
-
-                return venueList;
+                return ParseVenues(xml, true, imageType, out error);
             }
             catch
             {
@@ -1176,9 +1139,6 @@ namespace BraveZa.API
 
             try
             {
-                Stopwatch sw = new Stopwatch();
-                sw.Start();
-
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null; // Prevent external entities attack (OWASP WSF3)
                 doc.LoadXml(xmlResponse);
@@ -1260,7 +1220,6 @@ namespace BraveZa.API
                     }
                 }
 
-                sw.Stop();
                 return result;
             }
             catch (Exception e)
